@@ -38,8 +38,9 @@ namespace PerfWatcher
                 if (low == "ctrl" || low == "control") { c.Ctrl = true; continue; }
                 if (low == "alt") { c.Alt = true; continue; }
                 // Key.None is rejected so a stray "None" keeps the fallback.
-                if (Enum.TryParse(part, true, out Key k) && k != Key.None) c.Key = k;
-                else if (part.Length == 1 && char.IsDigit(part[0]) && Enum.TryParse("Digit" + part, out k)) c.Key = k; // "2" -> Digit2
+                // A digit is tried first: Enum.TryParse would read "2" as the number of another key.
+                if (part.Length == 1 && char.IsDigit(part[0]) && Enum.TryParse("Digit" + part, out Key k)) c.Key = k; // "2" -> Digit2
+                else if (Enum.TryParse(part, true, out k) && k != Key.None) c.Key = k;
             }
             return c;
         }

@@ -14,7 +14,7 @@ namespace PerfWatcher
         private bool _looked, _dead;
         private int _fails;
 
-        internal FieldLink(string typeName, string label, string[] names)
+        internal FieldLink(string typeName, string label, params string[] names)
         {
             _typeName = typeName;
             _label = label;

@@ -82,12 +82,7 @@ namespace PerfWatcher
             if (kb == null) return KeyAction.None;
 
             bool wd, wv;
-            if (_iu != null)
-            {
-                var p = (PerfInputs)_iu;
-                wd = p.Day != null && p.Day.WasPressedThisFrame();
-                wv = p.DayView != null && p.DayView.WasPressedThisFrame();
-            }
+            if (_iu != null) ReadDayInputUtils(out wd, out wv);
             else { wd = Pressed(kb, _day.Key); wv = Pressed(kb, _dayView.Key); }
             if (!wd && !wv) return KeyAction.None;
 
@@ -111,6 +106,13 @@ namespace PerfWatcher
             t = a.Toggle   != null && a.Toggle.WasPressedThisFrame();
             p = a.Page     != null && a.Page.WasPressedThisFrame();
             s = a.Snapshot != null && a.Snapshot.WasPressedThisFrame();
+        }
+
+        static void ReadDayInputUtils(out bool d, out bool v)
+        {
+            var a = (PerfInputs)_iu;
+            d = a.Day     != null && a.Day.WasPressedThisFrame();
+            v = a.DayView != null && a.DayView.WasPressedThisFrame();
         }
 
         // The overlay keys are ordinary letter keys, so they are ignored while the local player
