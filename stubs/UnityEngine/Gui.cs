@@ -190,6 +190,8 @@ namespace UnityEngine
             if (image == null) throw new ArgumentNullException(nameof(image));
             if (Event.current == null || Event.current.type != EventType.Repaint) return;
             RenderStats.Draw(3 + image.GetInstanceID(), 2, 4);
+            // Listed with the labels, so the host's `gui` shows where a texture (a graph, a background) was drawn.
+            Engine.RecordLabel(Transform(position), "[texture " + image.width + "x" + image.height + "]");
         }
 
         internal static Rect Transform(Rect r)
