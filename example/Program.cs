@@ -78,7 +78,7 @@ static class Program
                 Say("gui " + labels.Count + " labels");
                 foreach (var l in labels)
                 {
-                    Say(string.Format(Inv, "label x={0} y={1} w={2} h={3}", l.Rect.x, l.Rect.y, l.Rect.width, l.Rect.height));
+                    Say(string.Format(Inv, "label x={0:0.##} y={1:0.##} w={2:0.##} h={3:0.##}", l.Rect.x, l.Rect.y, l.Rect.width, l.Rect.height));
                     foreach (var t in (l.Text ?? "").Split('\n')) Say("| " + t.TrimEnd('\r'));
                 }
                 break;

@@ -11,7 +11,7 @@ namespace PerfWatcher.Tests
     /// Runs the built host example as a child process in a fresh game folder, with a command script
     /// on its standard input, and reads back what it printed and wrote.
     /// </summary>
-    internal sealed class HostRun
+    public sealed class HostRun
     {
         public string Root, Output;
         public int ExitCode;

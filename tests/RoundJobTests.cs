@@ -1,0 +1,95 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace PerfWatcher.Tests
+{
+    /// <summary>One whole round played from the host with the plug-in alone, read by several jobs' tests.</summary>
+    public sealed class RoundFixture
+    {
+        public readonly HostRun Run = HostRun.Run(
+            "key P\nframes 30 10\nquality 2\nmoon Vow\nframes 5 10\nlever\nframes 12 10\ngui\nframes 250 10\ngui\n" +
+            "key Shift+I\nframes 2 10\ngui\nkey I\nframes 2 10\ninside\nframes 5 10\noutside\nframes 5 10\n" +
+            "join Alice 80\nframes 20 10\ngui\nleave Alice\nframes 5 10\nspawn shipscrap 40 2\ndie\nframes 850 10\ngui\n" +
+            "takeoff\nframes 600 10\nlever\nframes 200 10\ntakeoff\nframes 100 10\nkey P\nframes 2\n", bare: true);
+
+        /// <summary>What the host printed for the Nth `gui` command.</summary>
+        public string Gui(int n) => Run.Output.Split("> gui ")[n + 1].Split("\n> ").Where(l => l.StartsWith("|") || l.StartsWith("label")).Aggregate("", (a, l) => a + l + "\n");
+    }
+
+    public class RoundJobTests : IClassFixture<RoundFixture>
+    {
+        readonly RoundFixture _f;
+        public RoundJobTests(RoundFixture f) { _f = f; }
+
+        [Fact]
+        public void RoundEventsAreLoggedOnceInOrder()
+        {
+            var ev = HostRun.Events(_f.Run.Lines());
+            Assert.Single(ev, e => e == "settings");
+            var firstDay = ev.Where(e => e != "settings").TakeWhile(e => e != "scene_unloaded").Append("scene_unloaded");
+            Assert.Equal(new[] { "moon", "lever", "scene_loaded", "gen_start", "leave_orbit", "gen_end", "landed", "enter_facility",
+                "exit_facility", "player_join", "player_leave", "local_death", "takeoff", "orbit", "scene_unloaded" }, firstDay);
+            var join = _f.Run.Of("context").First(l => l.GetProperty("ev").GetString() == "player_join");
+            Assert.Equal(2, join.GetProperty("players").GetInt32());
+        }
+
+        [Fact]
+        public void StartingMidRoundReportsNoRoundChange()
+        {
+            var r = HostRun.Run("moon Vow\nlever\nframes 200 10\nkey P\nframes 150 10\nkey P\nframes 2\n", bare: true);
+            Assert.Empty(HostRun.Events(r.Lines()));
+            Assert.Empty(r.Of("episode"));
+        }
+
+        [Fact]
+        public void GenerationIsTimedAndTheContextLineReadsTheRound()
+        {
+            var start = _f.Run.Of("context").Single(l => l.GetProperty("ev").GetString() == "gen_start");
+            Assert.Equal("Level3Flow", start.GetProperty("flow").GetString());
+            Assert.Equal(1.2, start.GetProperty("size").GetDouble(), 3);
+            var end = _f.Run.Of("context").First(l => l.GetProperty("ev").GetString() == "gen_end");
+            Assert.Equal("Complete", end.GetProperty("status").GetString());
+            Assert.True(end.GetProperty("ms").GetDouble() > 0);
+            foreach (var m in new[] { "flow", "name", "long", "worst" }) Assert.True(end.TryGetProperty(m, out _), m);
+            Assert.Contains("56 Vow · Level3Flow x1.2 · Clear · landed · outside · 06:0", _f.Gui(1));
+            Assert.Contains("· 1 player · host", _f.Gui(1));
+            Assert.Contains("· 2 players · host", _f.Gui(4));
+        }
+
+        [Fact]
+        public void LandingTakeoffAndJoinAreEpisodes()
+        {
+            var eps = _f.Run.Of("episode");
+            Assert.Equal(new[] { "landing", "player_join", "takeoff", "landing", "takeoff" }, eps.Select(e => e.GetProperty("name").GetString()));
+            var landing = eps[0];
+            foreach (var m in new[] { "frames", "long", "frozenMs", "worst" }) Assert.True(landing.TryGetProperty(m, out _), m);
+            Assert.Equal("Complete", landing.GetProperty("gen").GetProperty("status").GetString());
+            Assert.InRange(eps[1].GetProperty("dur").GetDouble(), 7.9, 8.6);
+            Assert.InRange(eps[2].GetProperty("dur").GetDouble(), 5.0, 6.5);
+            Assert.Contains("Landing in progress: ", _f.Gui(0));
+            Assert.Contains("Last: landing ", _f.Gui(1));
+        }
+
+        [Fact]
+        public void DayInfoPanelShowsTheMoonWeatherInteriorAndCrew()
+        {
+            Assert.DoesNotContain("VOW", _f.Gui(2));        // Shift+I does nothing while the panel is closed
+            var moon = _f.Gui(4);
+            Assert.Contains("<b>VOW</b> · risk C · Day 1 of 3 · 0 / 130 · 6:", moon);
+            Assert.Contains("Weather: Clear", moon);
+            Assert.Contains("Interior: Mineshaft", moon);
+            var full = _f.Gui(5);   // still the short view: Shift+I only toggles an open panel
+            Assert.Contains("<b>VOW</b>", full);
+        }
+
+        [Fact]
+        public void DayIsLoggedEightSecondsAfterLandingOnly()
+        {
+            var day = Assert.Single(_f.Run.Of("day"));
+            Assert.Equal("56 Vow", day.GetProperty("moon").GetString());
+            var landed = _f.Run.Of("context").First(l => l.GetProperty("ev").GetString() == "landed").GetProperty("ts").GetDouble();
+            Assert.InRange(day.GetProperty("ts").GetDouble() - landed, 7.9, 9);
+        }
+    }
+}
