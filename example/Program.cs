@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using BepInEx.Bootstrap;
 using BepInEx.Logging;
 using UnityEngine;
@@ -86,6 +87,15 @@ static class Program
                 PendingLogs.Add((a[0], int.Parse(a[1], Inv), string.Join(" ", a.Skip(2))));
                 Say("log " + a[0] + " " + a[1] + " lines next frame");
                 break;
+            case "set":
+                Say(Set(a[0], string.Join(" ", a.Skip(1))));
+                break;
+            case "cost":
+                // A stand-in mod's per-frame cost lives in the public static double CostMs of one of its types.
+                var cost = AppDomain.CurrentDomain.GetAssemblies().Where(x => x.GetName().Name == a[0]).SelectMany(x => x.GetTypes())
+                    .FirstOrDefault(t => t.GetField("CostMs", BindingFlags.Public | BindingFlags.Static) != null);
+                Say(cost == null ? "no stand-in mod " + a[0] + " with a cost" : Set(cost.FullName + ".CostMs", a[1]));
+                break;
             default:
                 Say(GameFlow.Command(verb, a) ?? "unknown command: " + line);
                 break;
@@ -123,6 +133,25 @@ static class Program
         if (name.Length == 1 && char.IsDigit(name[0])) name = "Digit" + name;
         if (!Enum.TryParse(name, true, out Key key)) throw new ArgumentException("unknown key " + name);
         return (key, shift, ctrl, alt);
+    }
+
+    // `set TYPE.MEMBER VALUE`: a static field or property of a loaded type, VALUE converted to its type
+    // (a string[] as a|b|c, "null" for null).
+    static string Set(string target, string value)
+    {
+        int dot = target.LastIndexOf('.');
+        var type = dot < 0 ? null : AppDomain.CurrentDomain.GetAssemblies().Select(x => x.GetType(target.Substring(0, dot), false)).FirstOrDefault(x => x != null);
+        if (type == null) return "no type for " + target;
+        const BindingFlags F = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        string name = target.Substring(dot + 1);
+        var f = type.GetField(name, F);
+        var p = f == null ? type.GetProperty(name, F) : null;
+        var mt = f?.FieldType ?? p?.PropertyType;
+        if (mt == null) return "no static member " + target;
+        object v = value == "null" ? null : mt == typeof(string[]) ? value.Split('|')
+            : mt.IsEnum ? Enum.Parse(mt, value, true) : Convert.ChangeType(value, Nullable.GetUnderlyingType(mt) ?? mt, Inv);
+        if (f != null) f.SetValue(null, v); else p.SetValue(null, v);
+        return "set " + target + " = " + value;
     }
 
     static void Install(string from, string to)

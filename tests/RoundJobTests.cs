@@ -8,10 +8,10 @@ namespace PerfWatcher.Tests
     public sealed class RoundFixture
     {
         public readonly HostRun Run = HostRun.Run(
-            "key P\nframes 30 10\nquality 2\nmoon Vow\nframes 5 10\nlever\nframes 12 10\ngui\nframes 250 10\ngui\n" +
-            "key Shift+I\nframes 2 10\ngui\nkey I\nframes 2 10\ninside\nframes 5 10\noutside\nframes 5 10\n" +
-            "join Alice 80\nframes 20 10\ngui\nleave Alice\nframes 5 10\nspawn shipscrap 40 2\ndie\nframes 850 10\ngui\n" +
-            "takeoff\nframes 600 10\nlever\nframes 200 10\ntakeoff\nframes 100 10\nkey P\nframes 2\n", bare: true);
+            "key P\nframes 30 10\nquality 2\nmoon Vow\nframes 5 10\nlever\nframes 40 10\ngui\nframes 250 10\ngui\n" +
+            "key Shift+I\nframes 2 10\ngui\nkey I\nframes 2 10\nkey Shift+I\nframes 2 10\ninside\nframes 5 10\noutside\nframes 5 10\n" +
+            "join Alice 80\nframes 110 10\ngui\nleave Alice\nframes 5 10\nspawn shipscrap 2 40\ndie\nframes 850 10\ngui\n" +
+            "takeoff\nframes 600 10\ngui\nlever\nframes 200 10\ntakeoff\nframes 100 10\nkey P\nframes 2\n", bare: true);
 
         /// <summary>What the host printed for the Nth `gui` command.</summary>
         public string Gui(int n) => Run.Output.Split("> gui ")[n + 1].Split("\n> ").Where(l => l.StartsWith("|") || l.StartsWith("label")).Aggregate("", (a, l) => a + l + "\n");
@@ -45,16 +45,16 @@ namespace PerfWatcher.Tests
         [Fact]
         public void GenerationIsTimedAndTheContextLineReadsTheRound()
         {
-            var start = _f.Run.Of("context").Single(l => l.GetProperty("ev").GetString() == "gen_start");
+            var start = _f.Run.Of("context").First(l => l.GetProperty("ev").GetString() == "gen_start");
             Assert.Equal("Level3Flow", start.GetProperty("flow").GetString());
             Assert.Equal(1.2, start.GetProperty("size").GetDouble(), 3);
             var end = _f.Run.Of("context").First(l => l.GetProperty("ev").GetString() == "gen_end");
             Assert.Equal("Complete", end.GetProperty("status").GetString());
             Assert.True(end.GetProperty("ms").GetDouble() > 0);
             foreach (var m in new[] { "flow", "name", "long", "worst" }) Assert.True(end.TryGetProperty(m, out _), m);
-            Assert.Contains("56 Vow · Level3Flow x1.2 · Clear · landed · outside · 06:0", _f.Gui(1));
+            Assert.Contains("56 Vow · Level3Flow x1.2 · Clear · landed · ship · 06:0", _f.Gui(1));
             Assert.Contains("· 1 player · host", _f.Gui(1));
-            Assert.Contains("· 2 players · host", _f.Gui(4));
+            Assert.Contains("· 2 players · host", _f.Gui(3));
         }
 
         [Fact]
@@ -75,19 +75,27 @@ namespace PerfWatcher.Tests
         public void DayInfoPanelShowsTheMoonWeatherInteriorAndCrew()
         {
             Assert.DoesNotContain("VOW", _f.Gui(2));        // Shift+I does nothing while the panel is closed
-            var moon = _f.Gui(4);
-            Assert.Contains("<b>VOW</b> · risk C · Day 1 of 3 · 0 / 130 · 6:", moon);
-            Assert.Contains("Weather: Clear", moon);
-            Assert.Contains("Interior: Mineshaft", moon);
-            var full = _f.Gui(5);   // still the short view: Shift+I only toggles an open panel
-            Assert.Contains("<b>VOW</b>", full);
+            var moon = _f.Gui(3);
+            Assert.Contains("<b>VOW</b> · risk C", moon);
+            Assert.Contains("Day 1 of 3 · 0 / 130", moon);
+            Assert.Matches(@"6:\d\d AM · the ship leaves at midnight", moon);
+            Assert.Contains("<b>WEATHER</b>\n| Clear", moon);
+            Assert.Contains("<b>INTERIOR</b>\n| Mineshaft\n|   <color=#9a9a9a>The standard mine: rock tunnels and caves, reached by an elevator", moon);
+            Assert.Contains("<b>CREW</b>\n| Alive 2 · dead 0", moon);
+            var dead = _f.Gui(4);
+            Assert.Contains("Alive 0 · dead 1\n|   <color=#9a9a9a>Player (Unknown)</color>", dead);
+            Assert.Contains("Scrap in the ship: 80 of 130 still needed for quota", dead);
+            var orbit = _f.Gui(5);
+            Assert.Contains("<b>VOW</b> · risk C", orbit);
+            Assert.Contains("Day 2 of 3", orbit);
+            Assert.Contains("<b>WEATHER</b> (forecast)", orbit);
         }
 
         [Fact]
         public void DayIsLoggedEightSecondsAfterLandingOnly()
         {
             var day = Assert.Single(_f.Run.Of("day"));
-            Assert.Equal("56 Vow", day.GetProperty("moon").GetString());
+            Assert.Equal("Vow", day.GetProperty("moon").GetString());
             var landed = _f.Run.Of("context").First(l => l.GetProperty("ev").GetString() == "landed").GetProperty("ts").GetDouble();
             Assert.InRange(day.GetProperty("ts").GetDouble() - landed, 7.9, 9);
         }

@@ -169,11 +169,12 @@ public class StartOfRound : NetworkBehaviour
         else if (tod.quotaFulfilled >= tod.profitQuota) tod.SetNewProfitQuota();
         else ResetShip();
         tod.SetBuyingRateForDay();
-        RollWeathers();
+        SetPlanetsWeather(connectedPlayersOnServer);
     }
 
     // Each moon's weather for the new day: clear two days in three, else one from its list.
-    private void RollWeathers()
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetPlanetsWeather(int connectedPlayersOnServer = 0)
     {
         var rng = new System.Random(randomMapSeed + gameStats.daysSpent);
         foreach (var l in levels)
