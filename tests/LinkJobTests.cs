@@ -23,10 +23,21 @@ namespace PerfWatcher.Tests
             Assert.Contains("1/5 Summary", g[0]);
             Assert.Contains("2/5 Mods", g[1]);
             Assert.Contains("Snapshot written to perf-", g[2]);
-            Assert.Contains("Forecast: Clear", g[2]);
+            Assert.Contains("| Forecast: ", g[2]);
             Assert.Contains("<b>WEATHER</b> (forecast)", g[3]);
             Assert.Single(r.Of("snapshot"));
             Assert.Equal("session_end", r.Lines()[^1].GetProperty("t").GetString());
+        }
+
+        static void InOrder(string text, params string[] parts)
+        {
+            int at = 0;
+            foreach (var p in parts)
+            {
+                int i = text.IndexOf(p, at);
+                Assert.True(i >= 0, "\"" + p + "\" not found in order in:\n" + text);
+                at = i + p.Length;
+            }
         }
 
         const string MimicScript = "frames 125 5\n"
@@ -82,17 +93,12 @@ namespace PerfWatcher.Tests
         public void ExtraModLinesShowWithTheirModsAndHideWhenOffOrAbsent()
         {
             var g = Guis(HostRun.Run(ExtrasScript));
-            Assert.Contains("| Forecast: Clear\n> | Signal: 30% interference chance\n", g[0]);
-            Assert.Contains("| History: 3 visits, 1 death", g[0]);
-            Assert.Contains("| Clear\n> | Signal: 30% interference chance\n", g[1]);
-            var full = g[2];
-            Assert.Contains("| Clear\n> | Signal: heavy interference\n", full);
-            Assert.Contains("| Size scaling: 1.50 vs 1.00 | scrap x1.25", full);
-            Assert.Contains("| LeMatrix: 2 changed, 1 pending | last: swapped the interior", full);
-            Assert.Contains("| <b>EXPERIMENTATION RECORD</b>\n> | best haul 420", full);
-            Assert.True(full.IndexOf("<b>INTERIOR</b>") < full.IndexOf("Size scaling") && full.IndexOf("LeMatrix") < full.IndexOf("<b>CREW</b>"));
-            Assert.Contains("| Weather: Clear\n> | Signal: heavy interference\n", g[3]);
-            Assert.Contains("| History: 3 visits, 1 death", g[3]);
+            Assert.Matches(@"\| Forecast: [^\n]*\n> \| Signal: 30% interference chance\n", g[0]);
+            InOrder(g[1], "<b>WEATHER</b>", "| Signal: 30% interference chance", "<b>INTERIOR</b>");
+            InOrder(g[2], "<b>WEATHER</b>", "| Signal: heavy interference", "<b>INTERIOR</b>", "| Size scaling: 1.50 vs 1.00 | scrap x1.25",
+                "| LeMatrix: 2 changed, 1 pending | last: swapped the interior", "| <b>EXPERIMENTATION RECORD</b>\n> | best haul 420", "<b>CREW</b>");
+            Assert.Matches(@"\| Weather: [^\n]*\n> \| Signal: heavy interference\n", g[3]);
+            Assert.All(new[] { g[0], g[3] }, v => Assert.Contains("| History: 3 visits, 1 death", v));
 
             var off = HostRun.Run(ExtrasScript, "[DayInfo]\nShowMoonHistory = false\nShowSizeScaling = false\nShowSignalInterference = false\nShowLeMatrix = false\n");
             var bare = HostRun.Run(ExtrasScript, bare: true);

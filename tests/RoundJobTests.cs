@@ -99,5 +99,51 @@ namespace PerfWatcher.Tests
             var landed = _f.Run.Of("context").First(l => l.GetProperty("ev").GetString() == "landed").GetProperty("ts").GetDouble();
             Assert.InRange(day.GetProperty("ts").GetDouble() - landed, 7.9, 9);
         }
+
+        [Fact]
+        public void SceneCountsShowOnTheScenePageAndOnlyChangesGoToTheNextSum()
+        {
+            var r = HostRun.Run("key P\nframes 5 10\nkey Shift+P\nframes 2\nkey Shift+P\nframes 2\nkey Shift+P\nframes 2\n" +
+                "moon Vow\nlever\nframes 150 10\nspawn enemy 2 Bracken\nspawn enemy 1 Thumper\nspawn scrap 3 50\nspawn light 3\nspawn shadowlight 1\n" +
+                "spawn rigidbody 2\nspawn audio 2\nspawn particles 1\nspawn camera 1\nframes 250 10\ngui\nspawn light 2\nframes 450 10\nkey Ctrl+P\nframes 2\n",
+                "[Log]\nSummaryIntervalSeconds = 2\n", bare: true);
+            var page = r.Output.Split("> gui ")[1];
+            Assert.Matches("Enemies 3: (Bracken 2, Thumper 1|Thumper 1, Bracken 2)", page);
+            Assert.Matches(@"Grabbables \d+    scrap \d+", page);
+            Assert.Matches(@"Rigidbodies \d+    awake \d+", page);
+            Assert.Matches(@"Lights \d+    shadow-casting 1", page);
+            Assert.Matches(@"Audio playing 2    Particles playing 1    Cameras 2", page);
+            var sums = r.Of("sum").Select(s => s.GetProperty("sc")).ToList();
+            var full = sums.First(s => s.TryGetProperty("en", out var en) && en.GetInt32() == 3);
+            foreach (var k in new[] { "no", "gr", "scr", "rb", "rbA", "li", "liS", "au", "ps", "cam", "enT" }) Assert.True(full.TryGetProperty(k, out _), k);
+            var later = sums.Skip(sums.IndexOf(full) + 1).ToList();
+            Assert.Contains(later, s => s.TryGetProperty("li", out var li) && li.GetInt32() == 6);
+            Assert.DoesNotContain(later, s => s.TryGetProperty("au", out _) || s.TryGetProperty("en", out _) || s.TryGetProperty("cam", out _));
+            Assert.Equal(3, r.Of("snapshot")[0].GetProperty("sc").GetProperty("en").GetInt32());
+        }
+
+        [Fact]
+        public void EditedDayInfoTablesReplaceTheBuiltInOnesAtTheNextStart()
+        {
+            var first = HostRun.Run("frames 2\n", bare: true);
+            var file = Path.Combine(first.Root, "BepInEx", "plugins", "DayInfo-interiors.txt");
+            string land = "moon Vow\nlever\nframes 120 10\nkey I\nframes 2\nkey Shift+I\nframes 2\ngui\n";
+            File.WriteAllText(file, "# mine\nMineshaft = Tunnels we wrote ourselves\n");
+            var edited = HostRun.Run(land, bare: true, root: first.Root);
+            Assert.Contains("| Mineshaft\n> |   <color=#9a9a9a>Tunnels we wrote ourselves</color>", edited.Output);
+            File.WriteAllText(file, "Mineshaft =\n");
+            var hidden = HostRun.Run(land, bare: true, root: first.Root);
+            Assert.Contains("| Mineshaft\n> | \n", hidden.Output);
+        }
+
+        [Fact]
+        public void DayPanelSaysNotInAGameWithoutARound()
+        {
+            var panel = new DayInfo.DayPanel();
+            panel.Toggle();
+            panel.Update();
+            var text = (string)typeof(DayInfo.DayPanel).GetField("_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
+            Assert.Equal("<b>DAY INFO</b>\nNot in a game", text);
+        }
     }
 }

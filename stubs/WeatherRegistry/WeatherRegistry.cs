@@ -54,7 +54,7 @@ namespace WeatherRegistry
 
         static WeatherManager()
         {
-            Add("None", LevelWeatherType.None, new Color(0.55f, 0.85f, 0.55f), 150);
+            Add("None", LevelWeatherType.None, default, 150);   // clear has no colour of its own
             Add("DustClouds", LevelWeatherType.DustClouds, new Color(0.8f, 0.7f, 0.5f), 40);
             Add("Rainy", LevelWeatherType.Rainy, new Color(0.4f, 0.6f, 1f), 40);
             Add("Stormy", LevelWeatherType.Stormy, new Color(1f, 0.85f, 0.2f), 40);
