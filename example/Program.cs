@@ -88,7 +88,9 @@ static class Program
                 Say("log " + a[0] + " " + a[1] + " lines next frame");
                 break;
             case "set":
-                Say(Set(a[0], string.Join(" ", a.Skip(1))));
+                // The value is the rest of the line as typed, inner spaces kept.
+                int at = line.IndexOf(a[0], 3, StringComparison.Ordinal) + a[0].Length;
+                Say(Set(a[0], at < line.Length ? line.Substring(at + 1) : ""));
                 break;
             case "cost":
                 // A stand-in mod's per-frame cost lives in the public static double CostMs of one of its types.

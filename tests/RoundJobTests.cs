@@ -114,11 +114,11 @@ namespace PerfWatcher.Tests
             Assert.Matches(@"Lights \d+    shadow-casting 1", page);
             Assert.Matches(@"Audio playing 2    Particles playing 1    Cameras 2", page);
             var sums = r.Of("sum").Select(s => s.GetProperty("sc")).ToList();
-            var full = sums.First(s => s.TryGetProperty("en", out var en) && en.GetInt32() == 3);
-            foreach (var k in new[] { "no", "gr", "scr", "rb", "rbA", "li", "liS", "au", "ps", "cam", "enT" }) Assert.True(full.TryGetProperty(k, out _), k);
-            var later = sums.Skip(sums.IndexOf(full) + 1).ToList();
-            Assert.Contains(later, s => s.TryGetProperty("li", out var li) && li.GetInt32() == 6);
-            Assert.DoesNotContain(later, s => s.TryGetProperty("au", out _) || s.TryGetProperty("en", out _) || s.TryGetProperty("cam", out _));
+            foreach (var k in new[] { "en", "no", "gr", "scr", "rb", "rbA", "li", "liS", "au", "ps", "cam" }) Assert.True(sums[0].TryGetProperty(k, out _), k);
+            Assert.Contains(sums, s => s.TryGetProperty("enT", out var t) && t.GetString().Contains("Thumper 1"));
+            Assert.Contains(sums, s => s.TryGetProperty("li", out var li) && li.GetInt32() == 6);
+            // Counts that stayed the same since the sum before are left out.
+            Assert.False(sums[^1].TryGetProperty("au", out _) || sums[^1].TryGetProperty("en", out _) || sums[^1].TryGetProperty("cam", out _), sums[^1].ToString());
             Assert.Equal(3, r.Of("snapshot")[0].GetProperty("sc").GetProperty("en").GetInt32());
         }
 

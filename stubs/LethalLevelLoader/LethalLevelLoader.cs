@@ -91,7 +91,6 @@ namespace LethalLevelLoader
             var list = new List<ExtendedDungeonFlowWithRarity>();
             if (extendedLevel != null)
                 foreach (var r in extendedLevel.Interiors) if (r.rarity > 0) list.Add(r);
-            if (debugResults) UnityEngine.Debug.Log("LethalLevelLoader: " + list.Count + " valid interiors for " + extendedLevel?.NumberlessPlanetName);
             return list;
         }
 

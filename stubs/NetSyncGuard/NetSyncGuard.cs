@@ -7,6 +7,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
 using BepInEx;
 using BepInEx.Logging;
 using HarmonyLib;
@@ -51,6 +52,7 @@ namespace NetSyncGuard
 
         private static void AfterRoundUpdate() => Burn();
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void Burn()
         {
             double ms = CostMs / 3;

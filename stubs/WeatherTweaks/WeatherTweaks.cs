@@ -42,7 +42,7 @@ namespace WeatherTweaks
     public static class Variables
     {
         /// <summary>Grows with the quotas met and the players: 0.05 a quota, 0.01 a player, at most 0.8.</summary>
-        public static float Difficulty()
+        internal static float Difficulty()
         {
             var sor = StartOfRound.Instance;
             int players = sor.livingPlayers > 0 ? sor.livingPlayers : sor.connectedPlayersAmount + 1;
