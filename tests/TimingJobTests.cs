@@ -123,14 +123,16 @@ namespace PerfWatcher.Tests
             const string Session = "key P\nframes 100 5\nrpc AddTextMessageServerRpc 300\nrpc RequestAnchorServerRpc 20\nframes 220 5\nkey Ctrl+P\nframes 2 5\nkey P\nframes 5 5\n";
             var r = HostRun.Run(Session + Session);
 
-            var files = r.SessionFiles();
-            Assert.Equal(2, files.Length);
+            // A session shorter than ten seconds goes on in the previous session's file.
+            var lines = r.Lines();
+            var starts = lines.Select((l, i) => (l, i)).Where(x => x.l.GetProperty("t").GetString() == "session_start").Select(x => x.i).Append(lines.Count).ToList();
+            Assert.Equal(3, starts.Count);
             var wrapped = new List<int>();
-            foreach (var f in files)
+            for (int k = 0; k < 2; k++)
             {
-                var lines = File.ReadAllLines(f).Select(l => JsonDocument.Parse(l).RootElement).ToList();
-                wrapped.Add(lines.Single(l => l.GetProperty("t").GetString() == "timing").GetProperty("rpcHandlers").GetInt32());
-                var top = Names(lines.Single(l => l.GetProperty("t").GetString() == "snapshot").GetProperty("top"));
+                var session = lines.GetRange(starts[k], starts[k + 1] - starts[k]);
+                wrapped.Add(session.Single(l => l.GetProperty("t").GetString() == "timing").GetProperty("rpcHandlers").GetInt32());
+                var top = Names(session.Single(l => l.GetProperty("t").GetString() == "snapshot").GetProperty("top"));
                 Assert.Contains("Game: rpc AddTextMessageServerRpc", top);
                 Assert.Contains("NetSyncGuard: rpc RequestAnchorServerRpc", top);
             }
@@ -226,6 +228,7 @@ namespace PerfWatcher.Tests
                 var wrapper = (Delegate)table[A];
                 Assert.NotSame(original, wrapper);
                 Assert.Equal(original.GetType(), wrapper.GetType());
+                Assert.Null(wrapper.Method.DeclaringType);   // a wrapper has no timing owner of its own
                 Assert.Contains(ModTimer.Buckets, b => b.Full == "Game: rpc RuleA");
                 var since = Delegate.CreateDelegate(original.GetType(), original.Method);   // the game registers its handler again
                 table[B] = since;
