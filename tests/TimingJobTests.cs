@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -68,8 +67,8 @@ namespace PerfWatcher.Tests
         [Fact]
         public void FullScopeTimesGameDunGenAndNetcodeAndAGenerationStutterNamesThem()
         {
-            var r = HostRun.Run("moon Rend\nkey P\nframes 120 5\nspawn netobject 50\nrpc AddTextMessageServerRpc 300\nframes 5 5\n" +
-                "despawn netobject 50\nframes 5 5\nlever\nframes 220 5\nkey Ctrl+P\nframes 2 5\nkey Shift+P\nframes 2 5\ngui\nkey P\nframes 2 5\n",
+            var r = HostRun.Run("moon Rend\nkey P\nframes 120 5\nspawn netobject 300\nrpc AddTextMessageServerRpc 300\nframes 5 5\n" +
+                "despawn netobject 300\nframes 5 5\nlever\nframes 220 5\nkey Ctrl+P\nframes 2 5\nkey Shift+P\nframes 2 5\ngui\nkey P\nframes 2 5\n",
                 "[Timing]\nScope = Full\n[Log]\nStutterThresholdMs = 15\n");
 
             var mods = Gui(r, 0);
@@ -120,7 +119,7 @@ namespace PerfWatcher.Tests
         [Fact]
         public void RpcHandlersAreTimedUnderTheirOwnersAndPutBackAtTheEnd()
         {
-            const string Session = "key P\nframes 100 5\nrpc AddTextMessageServerRpc 300\nrpc RequestAnchorServerRpc 20\nframes 220 5\nkey Ctrl+P\nframes 2 5\nkey P\nframes 5 5\n";
+            const string Session = "key P\nframes 100 5\nrpc AddTextMessageServerRpc 2000\nrpc RequestAnchorServerRpc 20\nframes 220 5\nkey Ctrl+P\nframes 2 5\nkey P\nframes 5 5\n";
             var r = HostRun.Run(Session + Session);
 
             // A session shorter than ten seconds goes on in the previous session's file.
@@ -148,7 +147,7 @@ namespace PerfWatcher.Tests
             var s = new StringBuilder("key P\nframes 10 10\njoin Alice 80\njoin Bob 150\nrpc RequestAnchorServerRpc 3\nframes 30 10\n");
             for (int i = 0; i < 4; i++) s.Append("key Shift+P\nframes 2 10\n");
             for (int i = 0; i < 5; i++) s.Append("spawn netobject 4\ndespawn netobject 2\nframes 30 10\n");
-            s.Append("gui\nkey Ctrl+P\nframes 2 10\nleave Alice\nleave Bob\nframes 40 10\ngui\nclient 120\nframes 120 10\ngui\nkey Ctrl+P\nframes 2 10\nkey P\nframes 2\n");
+            s.Append("gui\nkey Ctrl+P\nframes 2 10\nleave Alice\nleave Bob\nframes 80 10\ngui\nclient 120\nframes 120 10\ngui\nkey Ctrl+P\nframes 2 10\nkey P\nframes 2\n");
             var r = HostRun.Run(s.ToString(), Fast);
 
             var host = Gui(r, 0);
