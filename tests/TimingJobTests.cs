@@ -68,7 +68,7 @@ namespace PerfWatcher.Tests
         public void FullScopeTimesGameDunGenAndNetcodeAndAGenerationStutterNamesThem()
         {
             var r = HostRun.Run("moon Rend\nkey P\nframes 120 5\nspawn netobject 300\nrpc AddTextMessageServerRpc 300\nframes 5 5\n" +
-                "despawn netobject 300\nframes 5 5\nlever\nframes 220 5\nkey Ctrl+P\nframes 2 5\nkey Shift+P\nframes 2 5\ngui\nkey P\nframes 2 5\n",
+                "despawn netobject 300\nframes 5 5\nlever\nframes 220 5\nspawn enemy 300 Bracken\nframes 220 5\nkey Ctrl+P\nframes 2 5\nkey Shift+P\nframes 2 5\ngui\nkey P\nframes 2 5\n",
                 "[Timing]\nScope = Full\n[Log]\nStutterThresholdMs = 15\n");
 
             var mods = Gui(r, 0);
@@ -76,7 +76,7 @@ namespace PerfWatcher.Tests
             var snap = Assert.Single(r.Of("snapshot"));
             var top = Names(snap.GetProperty("top"));
             foreach (var b in new[] { "Game: RoundManager.GenerateNewFloor", "DunGen: coroutine DungeonGenerator.OuterGenerate",
-                "Netcode: message processing", "Netcode: spawn objects", "Netcode: despawn objects" })
+                "Netcode: message processing", "Netcode: spawn objects", "Netcode: despawn objects", "Game: spawn/init EnemyAI" })
                 Assert.Contains(b, top);
             var landing = r.Of("episode").First(e => e.GetProperty("name").GetString() == "landing");
             Assert.True(landing.GetProperty("long").GetInt32() >= 1);

@@ -31,6 +31,19 @@ public class EnemyAI : NetworkBehaviour
 
     public override void OnNetworkSpawn() { _aiTimer = AIIntervalTime; }
 
+    /// <summary>The level's nodes the enemy can roam to: every tile the dungeon placed, nearest first.</summary>
+    public Transform[] allAINodes = new Transform[0];
+
+    public virtual void Start()
+    {
+        var nodes = new System.Collections.Generic.List<Transform>();
+        foreach (var t in FindObjectsByType<Transform>(FindObjectsSortMode.None))
+            if (t.gameObject.name.StartsWith("Tile ") || t.gameObject.name.StartsWith("Branch ")) nodes.Add(t);
+        var here = transform.position;
+        nodes.Sort((a, b) => (a.position - here).sqrMagnitude.CompareTo((b.position - here).sqrMagnitude));
+        allAINodes = nodes.ToArray();
+    }
+
     public virtual void Update()
     {
         if (isEnemyDead) return;
