@@ -65,7 +65,6 @@ namespace BepInEx.Configuration
     public sealed class ConfigEntry<T> : ConfigEntryBase
     {
         T _value;
-        public event EventHandler SettingChanged;
 
         internal ConfigEntry(ConfigFile file, ConfigDefinition def, T defaultValue, ConfigDescription desc)
             : base(file, def, typeof(T), defaultValue, desc) { _value = defaultValue; }
@@ -77,7 +76,6 @@ namespace BepInEx.Configuration
             {
                 if (Equals(_value, value)) return;
                 _value = value;
-                SettingChanged?.Invoke(this, EventArgs.Empty);
                 ConfigFile.OnSettingChanged(this);
             }
         }
@@ -94,10 +92,6 @@ namespace BepInEx.Configuration
         bool _loading;   // values read from the file don't write it back one by one
 
         public string ConfigFilePath { get; }
-        public bool SaveOnConfigSet { get; set; } = true;
-        public event EventHandler<SettingChangedEventArgs> SettingChanged;
-
-        public ConfigFile(string configPath, bool saveOnInit) : this(configPath, saveOnInit, null) { }
 
         public ConfigFile(string configPath, bool saveOnInit, BepInPlugin ownerMetadata)
         {
@@ -106,8 +100,6 @@ namespace BepInEx.Configuration
             if (File.Exists(ConfigFilePath)) Reload();
             else if (saveOnInit) Save();
         }
-
-        public IEnumerable<ConfigDefinition> Keys { get { lock (_lk) return _entries.Keys.ToList(); } }
 
         public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, string description)
             => Bind(new ConfigDefinition(section, key), defaultValue, new ConfigDescription(description));
@@ -126,7 +118,7 @@ namespace BepInEx.Configuration
                     try { e.SetSerializedValue(text); } finally { _loading = false; }
                     _orphans.Remove(def);
                 }
-                if (SaveOnConfigSet) Save();
+                Save();
                 return e;
             }
         }
@@ -194,19 +186,17 @@ namespace BepInEx.Configuration
 
         internal void OnSettingChanged(ConfigEntryBase entry)
         {
-            SettingChanged?.Invoke(this, new SettingChangedEventArgs(entry));
-            if (SaveOnConfigSet && !_loading) Save();
+            if (!_loading) Save();
         }
 
         static bool IsSupported(Type t) =>
-            t.IsEnum || t == typeof(bool) || t == typeof(int) || t == typeof(float) || t == typeof(double) || t == typeof(string);
+            t.IsEnum || t == typeof(bool) || t == typeof(int) || t == typeof(float) || t == typeof(string);
 
         internal static string ToText(object value, Type t)
         {
             if (t == typeof(bool)) return ((bool)value) ? "true" : "false";
             if (t == typeof(string)) return Escape((string)value ?? "");
             if (t == typeof(float)) return ((float)value).ToString("R", CultureInfo.InvariantCulture);
-            if (t == typeof(double)) return ((double)value).ToString("R", CultureInfo.InvariantCulture);
             return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
@@ -216,8 +206,7 @@ namespace BepInEx.Configuration
             if (t == typeof(bool)) return bool.Parse(text);
             if (t == typeof(string)) return Unescape(text);
             if (t == typeof(int)) return int.Parse(text, NumberStyles.Integer, CultureInfo.InvariantCulture);
-            if (t == typeof(float)) return float.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
-            return double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
+            return float.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
         // A string value stays on one line: backslash, tab and line breaks are written as escapes.
@@ -238,11 +227,5 @@ namespace BepInEx.Configuration
             }
             return sb.ToString();
         }
-    }
-
-    public sealed class SettingChangedEventArgs : EventArgs
-    {
-        public ConfigEntryBase ChangedSetting { get; }
-        public SettingChangedEventArgs(ConfigEntryBase changedSetting) { ChangedSetting = changedSetting; }
     }
 }

@@ -53,7 +53,7 @@ namespace BepInEx
     public class BepInDependency : Attribute
     {
         [Flags]
-        public enum DependencyFlags { HardDependency = 1, SoftDependency = 2 }
+        public enum DependencyFlags { HardDependency = 1 }
 
         public string DependencyGUID { get; }
         public DependencyFlags Flags { get; }

@@ -7,7 +7,6 @@ namespace Unity.Netcode
     public class NetworkObject : MonoBehaviour
     {
         public ulong NetworkObjectId { get; internal set; }
-        public ulong OwnerClientId { get; internal set; }
         public bool IsSpawned { get; internal set; }
 
         // The behaviours of this object, in order; an RPC message names its target by index here.

@@ -22,7 +22,6 @@ namespace Unity.Netcode
         {
             if (networkObject.IsSpawned) throw new SpawnStateException("Object is already spawned");
             networkObject.NetworkObjectId = networkId;
-            networkObject.OwnerClientId = ownerClientId;
             networkObject.ChildNetworkBehaviours = networkObject.GetComponents<NetworkBehaviour>();
             networkObject.IsSpawned = true;
             SpawnedObjects[networkId] = networkObject;

@@ -4,20 +4,16 @@ using System;
 
 namespace UnityEngine
 {
-    public enum LightType { Spot, Directional, Point, Area }
-    public enum LightShadows { None, Hard, Soft }
+    public enum LightType { Directional, Point }
+    public enum LightShadows { None, Soft }
 
     public sealed class Light : Behaviour
     {
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
-        public Color color { get; set; } = Color.white;
         public LightType type { get; set; } = LightType.Point;
         public LightShadows shadows { get; set; } = LightShadows.None;
-        public float shadowStrength { get; set; } = 1f;
     }
-
-    public enum ForceMode { Force, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
     // Simulated by FixedUpdate.PhysicsFixedUpdate: gravity, a ground plane at y = 0, sleeping when at rest.
     public sealed class Rigidbody : Component
@@ -26,20 +22,11 @@ namespace UnityEngine
         internal float m_restTime;
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
-        public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public Vector3 velocity { get; set; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
         public bool IsSleeping() => m_sleeping || isKinematic;
         public void Sleep() { m_sleeping = true; velocity = Vector3.zero; }
         public void WakeUp() { m_sleeping = false; m_restTime = 0; }
-        public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
-        {
-            WakeUp();
-            float dt = mode == ForceMode.Force || mode == ForceMode.Acceleration ? Time.fixedDeltaTime : 1f;
-            float inv = mode == ForceMode.Force || mode == ForceMode.Impulse ? 1f / Math.Max(1e-4f, mass) : 1f;
-            velocity += f * (dt * inv);
-        }
 
         internal void Step(float dt)
         {
@@ -59,9 +46,6 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         public float length { get; private set; }
-        public int frequency { get; private set; } = 44100;
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, length = lengthSamples / (float)frequency, frequency = frequency };
     }
 
     // Mixed by PostLateUpdate.UpdateAudio: playing sources advance their time; a clip that ends stops unless looping.
@@ -72,14 +56,10 @@ namespace UnityEngine
         public bool isPlaying => m_playing && isActiveAndEnabled;
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public float time { get; set; }
         public void Play() { m_playing = true; time = 0; }
         public void Stop() { m_playing = false; time = 0; }
-        public void Pause() => m_playing = false;
-        public void UnPause() => m_playing = true;
-        public void PlayOneShot(AudioClip c) => Play();
         internal override void NativeAwake() { if (playOnAwake && clip != null && !m_playing) Play(); }
     }
 
@@ -95,15 +75,8 @@ namespace UnityEngine
         public int maxParticles { get; set; } = 1000;
         public bool playOnAwake { get; set; } = true;
         public bool isPlaying => m_playing;
-        public bool isStopped => !m_playing && m_count == 0;
-        public bool isEmitting => m_playing;
-        public int particleCount => m_count;
         public void Play() => Play(true);
         public void Play(bool withChildren) { m_playing = true; }
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren) { m_playing = false; }
-        public void Pause() => m_playing = false;
-        public void Clear() { m_count = 0; }
         internal override void NativeAwake() { if (!m_awake) { m_awake = true; if (playOnAwake) Play(); } }
 
         internal void Simulate(float dt)
@@ -123,38 +96,23 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isVisible { get; internal set; }
         // A unit box: 12 triangles, 24 vertices.
         internal virtual int Triangles => 12;
         internal virtual int Vertices => 24;
         internal virtual int MaterialKey => 1;
     }
-    public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { internal override int Triangles => 2000; internal override int Vertices => 1200; internal override int MaterialKey => 2; }
 
     public sealed class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
         public float depth { get; set; }
         public float farClipPlane { get; set; } = 1000f;
         public static int allCamerasCount { get { int n = 0; foreach (var o in Object.s_live) if (o is Camera c && c.isActiveAndEnabled) n++; return n; } }
         public static Camera[] allCameras => Array.FindAll(FindObjectsByType<Camera>(FindObjectsSortMode.InstanceID), c => c.isActiveAndEnabled);
-        public static Camera main { get { foreach (var c in allCameras) if (c.gameObject.tag == "MainCamera") return c; var a = allCameras; return a.Length > 0 ? a[0] : null; } }
     }
 
-    // Evaluated by the PreLateUpdate director steps: the state time advances by deltaTime * speed.
-    public sealed class Animator : Behaviour
-    {
-        public float speed { get; set; } = 1f;
-        internal float m_time;
-        public float normalizedTime => m_time - (float)Math.Floor(m_time);
-    }
-
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; }
-        public int sortingOrder { get; set; }
         internal int m_elements;
     }
 }

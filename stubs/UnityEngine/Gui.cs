@@ -9,30 +9,19 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public enum TextClipping { Overflow, Clip }
-    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+    public enum TextAnchor { UpperLeft }
+    public enum ScaleMode { StretchToFill }
     public enum EventType
     {
-        MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8,
-        DragUpdated = 9, DragPerform = 10, Ignore = 11, Used = 12, ValidateCommand = 13, ExecuteCommand = 14, DragExited = 15, ContextClick = 16
+        Repaint = 7, Layout = 8,
     }
 
     public sealed class Event
     {
         public static Event current { get; set; }
         public EventType type { get; set; }
-        public EventType rawType { get; }
-        public Vector2 mousePosition { get; set; }
-        public bool shift { get; set; }
-        public bool control { get; set; }
-        public bool alt { get; set; }
-        public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
-        public bool isMouse => type <= EventType.MouseDrag;
         public Event() { }
-        public Event(EventType t) { type = t; rawType = t; }
-        public void Use() { type = EventType.Used; }
+        public Event(EventType t) { type = t; }
     }
 
     public class RectOffset
@@ -47,20 +36,13 @@ namespace UnityEngine
     public class GUIContent
     {
         public string text { get; set; } = "";
-        public Texture image { get; set; }
-        public string tooltip { get; set; } = "";
-        public static GUIContent none => new GUIContent();
         public GUIContent() { }
         public GUIContent(string text) { this.text = text; }
-        public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
-        public GUIContent(Texture image) { this.image = image; }
-        public GUIContent(GUIContent src) { text = src.text; image = src.image; tooltip = src.tooltip; }
     }
 
     public class GUIStyleState
     {
         public Color textColor { get; set; } = Color.black;
-        public Texture2D background { get; set; }
     }
 
     public class GUIStyle
@@ -72,33 +54,23 @@ namespace UnityEngine
         public string name { get; set; } = "";
         public Font font { get; set; }
         public int fontSize { get; set; }
-        public FontStyle fontStyle { get; set; }
         public bool richText { get; set; }
         public bool wordWrap { get; set; }
         public TextAnchor alignment { get; set; }
-        public TextClipping clipping { get; set; }
         public RectOffset padding { get; set; } = new RectOffset();
-        public RectOffset margin { get; set; } = new RectOffset();
-        public RectOffset border { get; set; } = new RectOffset();
         public GUIStyleState normal { get; set; } = new GUIStyleState();
-        public GUIStyleState hover { get; set; } = new GUIStyleState();
-        public GUIStyleState active { get; set; } = new GUIStyleState();
-        public GUIStyleState focused { get; set; } = new GUIStyleState();
-        public bool stretchWidth { get; set; } = true;
-        public bool stretchHeight { get; set; }
         public float fixedWidth { get; set; }
         public float fixedHeight { get; set; }
-        public static GUIStyle none => new GUIStyle();
 
         public GUIStyle() { }
         public GUIStyle(GUIStyle other)
         {
             if (other == null) return;
-            name = other.name; font = other.font; fontSize = other.fontSize; fontStyle = other.fontStyle; richText = other.richText;
-            wordWrap = other.wordWrap; alignment = other.alignment; clipping = other.clipping;
-            padding = Copy(other.padding); margin = Copy(other.margin); border = Copy(other.border);
-            normal = new GUIStyleState { textColor = other.normal.textColor, background = other.normal.background };
-            stretchWidth = other.stretchWidth; stretchHeight = other.stretchHeight; fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
+            name = other.name; font = other.font; fontSize = other.fontSize; richText = other.richText;
+            wordWrap = other.wordWrap; alignment = other.alignment;
+            padding = Copy(other.padding);
+            normal = new GUIStyleState { textColor = other.normal.textColor };
+            fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
         }
         static RectOffset Copy(RectOffset o) => new RectOffset(o.left, o.right, o.top, o.bottom);
 
@@ -148,12 +120,7 @@ namespace UnityEngine
 
     public sealed class GUISkin : ScriptableObject
     {
-        public Font font { get; set; }
         public GUIStyle label { get; set; } = new GUIStyle { name = "label", richText = true, wordWrap = true, padding = new RectOffset(3, 3, 1, 2), normal = new GUIStyleState { textColor = new Color(0.9f, 0.9f, 0.9f) } };
-        public GUIStyle box { get; set; } = new GUIStyle { name = "box", padding = new RectOffset(4, 4, 4, 4), alignment = TextAnchor.UpperCenter };
-        public GUIStyle button { get; set; } = new GUIStyle { name = "button", padding = new RectOffset(6, 6, 3, 3), alignment = TextAnchor.MiddleCenter };
-        public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield", padding = new RectOffset(3, 3, 3, 3) };
-        public GUIStyle window { get; set; } = new GUIStyle { name = "window", padding = new RectOffset(8, 8, 18, 8) };
     }
 
     public static class GUI
@@ -162,15 +129,8 @@ namespace UnityEngine
         public static GUISkin skin { get => s_skin ??= new GUISkin { name = "GameSkin" }; set => s_skin = value; }
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static Color color { get; set; } = Color.white;
-        public static Color contentColor { get; set; } = Color.white;
-        public static Color backgroundColor { get; set; } = Color.white;
-        public static bool enabled { get; set; } = true;
-        public static int depth { get; set; }
         public static bool changed { get; set; }
 
-        public static void Label(Rect position, string text) => Label(position, new GUIContent(text), skin.label);
-        public static void Label(Rect position, string text, GUIStyle style) => Label(position, new GUIContent(text), style);
-        public static void Label(Rect position, GUIContent content) => Label(position, content, skin.label);
         public static void Label(Rect position, GUIContent content, GUIStyle style)
         {
             if (Event.current == null || Event.current.type != EventType.Repaint) return;
@@ -184,7 +144,6 @@ namespace UnityEngine
         }
 
         public static void DrawTexture(Rect position, Texture image) => DrawTexture(position, image, ScaleMode.StretchToFill, true);
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) => DrawTexture(position, image, scaleMode, true);
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend)
         {
             if (image == null) throw new ArgumentNullException(nameof(image));
@@ -202,27 +161,24 @@ namespace UnityEngine
         }
         internal static void ResetState()
         {
-            matrix = Matrix4x4.identity; color = contentColor = backgroundColor = Color.white; enabled = true; changed = false;
+            matrix = Matrix4x4.identity; color = Color.white; changed = false;
         }
     }
 
     public sealed class Font : Object
     {
         public int fontSize { get; private set; }
-        public bool dynamic => true;
-        public string[] fontNames { get; set; } = new string[0];
         public Font() { }
-        public Font(string name) { this.name = name; fontNames = new[] { name }; }
+        public Font(string name) { this.name = name; }
 
         // The first requested family found among the installed font files; otherwise the first requested name
         // (the engine falls back to its built-in font). Measurement is fixed-width either way.
-        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => CreateDynamicFontFromOSFont(new[] { fontname }, size);
         public static Font CreateDynamicFontFromOSFont(string[] fontnames, int size)
         {
             var installed = new HashSet<string>(Array.ConvertAll(GetOSInstalledFontNames(), Key));
             string pick = null;
             foreach (var n in fontnames) if (n != null && installed.Contains(Key(n))) { pick = n; break; }
-            return new Font(pick ?? (fontnames.Length > 0 ? fontnames[0] : "Arial")) { fontSize = size, fontNames = fontnames };
+            return new Font(pick ?? (fontnames.Length > 0 ? fontnames[0] : "Arial")) { fontSize = size };
         }
         static string Key(string n) => n.Replace(" ", "").Replace("-", "").ToLowerInvariant();
 
@@ -251,9 +207,9 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBAFloat = 20 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+    public enum TextureFormat { RGBA32 = 4 }
+    public enum FilterMode { Point, Bilinear }
+    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
@@ -261,7 +217,6 @@ namespace UnityEngine
         public virtual int height { get; set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-        public int anisoLevel { get; set; } = 1;
     }
 
     // Pixels live in memory; Apply queues an upload that Initialization.AsyncUploadTimeSlicedUpdate carries out
@@ -269,25 +224,20 @@ namespace UnityEngine
     public sealed class Texture2D : Texture
     {
         Color32[] m_px, m_uploaded;
-        public TextureFormat format { get; }
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
-            base.width = width; base.height = height; format = textureFormat;
+            base.width = width; base.height = height;
             m_px = new Color32[Math.Max(0, width * height)];
             for (int i = 0; i < m_px.Length; i++) m_px[i] = new Color32(205, 205, 205, 205);
         }
-        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); var p = new Color32[16]; for (int i = 0; i < 16; i++) p[i] = new Color32(255, 255, 255, 255); t.SetPixels32(p); t.Apply(); return t; } }
         public void SetPixel(int x, int y, Color c) { x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1); m_px[y * width + x] = c; }
-        public Color GetPixel(int x, int y) => m_px[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         public void SetPixels32(Color32[] colors) => SetPixels32(colors, 0);
         public void SetPixels32(Color32[] colors, int miplevel)
         {
             if (colors == null || colors.Length != m_px.Length) throw new ArgumentException("Texture2D.SetPixels32: size of data to be filled was larger than the size of data in the texture");
             Array.Copy(colors, m_px, colors.Length);
         }
-        public Color32[] GetPixels32() => (Color32[])m_px.Clone();
         public void Apply() => Apply(true, false);
         public void Apply(bool updateMipmaps) => Apply(updateMipmaps, false);
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { if (!s_uploads.Contains(this)) s_uploads.Add(this); }

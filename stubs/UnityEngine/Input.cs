@@ -33,35 +33,29 @@ namespace UnityEngine.InputSystem
         internal Key[] m_keys;
         public bool isPressed => Any(Keyboard.s_now);
         public bool wasPressedThisFrame => Any(Keyboard.s_now);
-        public bool wasReleasedThisFrame => !Any(Keyboard.s_now) && Any(Keyboard.s_prev);
-        public float ReadValue() => isPressed ? 1f : 0f;
         bool Any(HashSet<Key> set) { foreach (var k in m_keys) if (set.Contains(k)) return true; return false; }
     }
     public class KeyControl : ButtonControl
     {
-        public Key keyCode { get; internal set; }
     }
 
     public class InputDevice
     {
         public string name { get; internal set; }
-        public string displayName => name;
-        public bool added => true;
     }
 
     public class Keyboard : InputDevice
     {
-        internal static HashSet<Key> s_now = new HashSet<Key>(), s_prev = new HashSet<Key>(), s_pending = new HashSet<Key>();
+        internal static HashSet<Key> s_now = new HashSet<Key>(), s_pending = new HashSet<Key>();
         static readonly Keyboard s_current = new Keyboard();
         public static Keyboard current => s_current;
-        public static Keyboard[] all => new[] { s_current };
         readonly Dictionary<Key, KeyControl> m_keys = new Dictionary<Key, KeyControl>();
 
         Keyboard()
         {
             name = "Keyboard";
             foreach (Key k in Enum.GetValues(typeof(Key)))
-                if (k != Key.None) m_keys[k] = new KeyControl { keyCode = k, m_keys = new[] { k }, device = this, name = ControlName(k) };
+                if (k != Key.None) m_keys[k] = new KeyControl { m_keys = new[] { k }, device = this, name = ControlName(k) };
             shiftKey = new ButtonControl { m_keys = new[] { Key.LeftShift, Key.RightShift }, device = this, name = "shift" };
             ctrlKey = new ButtonControl { m_keys = new[] { Key.LeftCtrl, Key.RightCtrl }, device = this, name = "ctrl" };
             altKey = new ButtonControl { m_keys = new[] { Key.LeftAlt, Key.RightAlt }, device = this, name = "alt" };
@@ -74,9 +68,6 @@ namespace UnityEngine.InputSystem
         public ButtonControl ctrlKey { get; }
         public ButtonControl altKey { get; }
         public ButtonControl anyKey { get; }
-        public KeyControl spaceKey => this[Key.Space];
-        public KeyControl enterKey => this[Key.Enter];
-        public KeyControl escapeKey => this[Key.Escape];
 
         // Control names as in binding paths: "p", "1", "space", "leftShift", "f9".
         internal static string ControlName(Key k)
@@ -108,14 +99,13 @@ namespace UnityEngine.InputSystem
         // Input update: the keys pressed for this frame replace the previous ones.
         internal static void Update()
         {
-            var t = s_prev; s_prev = s_now; s_now = t;
             s_now.Clear();
             foreach (var k in s_pending) s_now.Add(k);
             s_pending.Clear();
         }
     }
 
-    public enum InputActionType { Value, Button, PassThrough }
+    public enum InputActionType { Value }
 
     public struct InputBinding
     {
@@ -131,7 +121,6 @@ namespace UnityEngine.InputSystem
         public string name { get; }
         public InputActionType type { get; }
         public bool enabled { get; private set; }
-        public IReadOnlyList<InputBinding> bindings => m_bindings;
 
         public InputAction(string name = null, InputActionType type = InputActionType.Value, string binding = null, string interactions = null, string processors = null, string expectedControlType = null)
         {
@@ -140,19 +129,13 @@ namespace UnityEngine.InputSystem
         }
 
         public InputAction AddBinding(string path) { m_bindings.Add(new InputBinding { path = path }); return this; }
-        public void ApplyBindingOverride(string path) { for (int i = 0; i < m_bindings.Count; i++) { var b = m_bindings[i]; b.overridePath = path; m_bindings[i] = b; } }
-        public void RemoveAllBindingOverrides() { for (int i = 0; i < m_bindings.Count; i++) { var b = m_bindings[i]; b.overridePath = null; m_bindings[i] = b; } }
         public void Enable() => enabled = true;
-        public void Disable() => enabled = false;
 
         IEnumerable<ButtonControl> Controls()
         {
             foreach (var b in m_bindings) { var c = Keyboard.current.FindControl(b.effectivePath); if (c != null) yield return c; }
         }
-        public bool IsPressed() { if (enabled) foreach (var c in Controls()) if (c.isPressed) return true; return false; }
         public bool WasPressedThisFrame() { if (enabled) foreach (var c in Controls()) if (c.wasPressedThisFrame) return true; return false; }
-        public bool WasReleasedThisFrame() { if (enabled) foreach (var c in Controls()) if (c.wasReleasedThisFrame) return true; return false; }
-        public bool triggered => WasPressedThisFrame();
         public override string ToString() => (name ?? "<Unnamed>") + (m_bindings.Count > 0 ? "[" + m_bindings[0].effectivePath + "]" : "");
     }
 }
@@ -166,13 +149,6 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
         public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            if (currentSelectedGameObject == selected) return;
-            var old = currentSelectedGameObject;
-            currentSelectedGameObject = selected;
-            if (old != null) foreach (var s in old.GetComponents<UI.Selectable>()) s.m_focused = false;
-        }
         protected virtual void OnEnable() { current = this; }
         protected virtual void OnDisable() { if (current == this) current = null; }
     }
@@ -183,32 +159,18 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         internal bool m_focused;
-        public bool interactable { get; set; } = true;
-        public void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
     }
 
     public class InputField : Selectable
     {
-        public string text { get; set; } = "";
         public bool isFocused => m_focused && isActiveAndEnabled;
-        public void ActivateInputField() { Select(); m_focused = true; }
-        public void DeactivateInputField() => m_focused = false;
     }
 }
 
 namespace TMPro
 {
-    public class TMP_Text : UnityEngine.EventSystems.UIBehaviour
-    {
-        public virtual string text { get; set; } = "";
-    }
-    public class TextMeshProUGUI : TMP_Text { }
-
     public class TMP_InputField : UnityEngine.UI.Selectable
     {
-        public string text { get; set; } = "";
         public bool isFocused => m_focused && isActiveAndEnabled;
-        public void ActivateInputField() { Select(); m_focused = true; }
-        public void DeactivateInputField() => m_focused = false;
     }
 }

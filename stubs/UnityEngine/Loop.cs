@@ -17,8 +17,6 @@ namespace UnityEngine.LowLevel
         public Type type;
         public PlayerLoopSystem[] subSystemList;
         public UpdateFunction updateDelegate;
-        public IntPtr updateFunction;
-        public IntPtr loopConditionFunction;
         public delegate void UpdateFunction();
         public override string ToString() => type?.Name;
     }
@@ -45,7 +43,7 @@ namespace UnityEngine.LowLevel
 // The stages and steps of the default player loop. What each step does in the stand-in:
 //   TimeUpdate.WaitForLastPresentationAndUpdateTime   frame pacing wait (sleep to the host's frame length), then Time update
 //   Initialization.UpdateCameraMotionVectors          cameras keep last frame's position for motion vectors
-//   Initialization.DirectorSampleTime                 the animation clock samples this frame's delta time
+//   Initialization.DirectorSampleTime                 nothing (the stand-in has no animators)
 //   Initialization.AsyncUploadTimeSlicedUpdate        texture uploads queued by Texture2D.Apply are copied
 //   EarlyUpdate.UpdatePreloading                      queued scene loads/unloads run; AsyncOperations complete
 //   EarlyUpdate.UpdateMainGameViewRect                cameras take the screen's aspect ratio
@@ -53,12 +51,12 @@ namespace UnityEngine.LowLevel
 //   EarlyUpdate.ScriptRunDelayedStartupFrame          Start of behaviours enabled since the last frame
 //   FixedUpdate.ScriptRunBehaviourFixedUpdate         FixedUpdate of behaviours       (the stage runs once per due 50 Hz step)
 //   FixedUpdate.PhysicsFixedUpdate                    rigidbodies: gravity, ground contact, sleeping
-//   FixedUpdate.ScriptRunDelayedFixedFrameRate        coroutines waiting on WaitForFixedUpdate
+//   FixedUpdate.ScriptRunDelayedFixedFrameRate        nothing (no coroutine waits on a fixed step)
 //   PreUpdate.PhysicsUpdate                           rigidbody render positions are interpolated to the frame time
 //   PreUpdate.NewInputUpdate                          Input System update: this frame's key state
 //   Update.ScriptRunBehaviourUpdate                   Update of behaviours
-//   Update.ScriptRunDelayedDynamicFrameRate           coroutines waiting on null / WaitForSeconds
-//   PreLateUpdate.DirectorUpdateAnimationBegin        animators advance their state time
+//   Update.ScriptRunDelayedDynamicFrameRate           coroutines waiting on null
+//   PreLateUpdate.DirectorUpdateAnimationBegin        nothing (the stand-in has no animators)
 //   PreLateUpdate.ParticleSystemBeginUpdateAll        particle systems emit and age particles
 //   PreLateUpdate.ScriptRunBehaviourLateUpdate        LateUpdate of behaviours
 //   PostLateUpdate.UpdateAllRenderers                 live renderers, lights and particle systems are gathered
@@ -98,7 +96,7 @@ namespace UnityEngine
 
     internal static class Coroutines
     {
-        internal const int WFrame = 1, WSeconds = 2, WEndOfFrame = 3, WFixed = 4, WChild = 5, WAsync = 6;
+        internal const int WFrame = 1, WEndOfFrame = 3, WChild = 5, WAsync = 6;
         static readonly List<Coroutine> s_all = new List<Coroutine>();
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator e)
@@ -120,9 +118,7 @@ namespace UnityEngine
             c.m_frame = Time.frameCount;
             switch (c.m_routine.Current)
             {
-                case WaitForSeconds w: c.m_wait = WSeconds; c.m_until = Time.time + w.m_Seconds; break;
                 case WaitForEndOfFrame _: c.m_wait = WEndOfFrame; break;
-                case WaitForFixedUpdate _: c.m_wait = WFixed; break;
                 case AsyncOperation op: c.m_wait = op.isDone ? WFrame : WAsync; c.m_waitOn = op; break;
                 case Coroutine child: WaitOn(c, child); break;
                 case IEnumerator nested: WaitOn(c, c.m_owner.m_destroyed ? null : Start(c.m_owner, nested)); break;
@@ -152,7 +148,7 @@ namespace UnityEngine
             {
                 if (c.m_done) continue;
                 bool due = kind == WFrame
-                    ? (c.m_wait == WFrame || (c.m_wait == WSeconds && Time.time >= c.m_until)) && c.m_frame < Time.frameCount
+                    ? c.m_wait == WFrame && c.m_frame < Time.frameCount
                     : c.m_wait == kind;
                 if (due) Step(c);
             }
@@ -162,11 +158,6 @@ namespace UnityEngine
             foreach (var c in s_all.ToArray()) if (!c.m_done && c.m_wait == WAsync && c.m_waitOn == op) Step(c);
         }
 
-        internal static void Stop(MonoBehaviour owner, Coroutine co, IEnumerator e)
-        {
-            foreach (var c in s_all.ToArray())
-                if (c.m_owner == (object)owner && ((co != null && c == co) || (e != null && c.m_routine == e))) Finish(c);
-        }
         internal static void StopAll(MonoBehaviour owner)
         {
             var mine = s_all.FindAll(c => c.m_owner == (object)owner);
@@ -194,21 +185,14 @@ namespace UnityEngine.StandIn
         static readonly List<Light> s_lights = new List<Light>();
         static readonly List<ParticleSystem> s_particles = new List<ParticleSystem>();
         static double s_targetMs = 16.7, s_lastStart = -1;
-        static float s_directorDt;
-        static bool s_quit, s_quitRequested;
+        static bool s_quit;
 
         public static bool InFrame { get; private set; }
-        public static bool HasQuit => s_quit;
         public static int FixedStepsLastFrame { get; private set; }
         public static IReadOnlyList<GuiLabel> LastRepaintLabels => s_labels;
-        /// <summary>Loudness of the audio mixed in the last frame (sum of playing volumes).</summary>
-        public static float AudioLevel { get; private set; }
 
         /// <summary>Content of a scene: runs while that scene loads; the objects it creates belong to the scene.</summary>
         public static void RegisterScene(string name, Action<SceneManagement.Scene> build) => SceneManagement.SceneManager.s_builders[name] = build;
-
-        /// <summary>Text as shown: rich-text tags removed.</summary>
-        public static string PlainText(string rich) => new GUIStyle { richText = true }.Visible(rich);
 
         public static void PressNextFrame(Key key, bool shift, bool ctrl, bool alt)
         {
@@ -245,7 +229,6 @@ namespace UnityEngine.StandIn
                 Counters.EndFrame();
                 InFrame = false;
             }
-            if (s_quitRequested) Quit();
         }
 
         static void Run(in LowLevel.PlayerLoopSystem s)
@@ -268,7 +251,6 @@ namespace UnityEngine.StandIn
             while (Time.s_fixedTime + fdt <= Time.s_time + 1e-6 && FixedStepsLastFrame < cap)
             {
                 Time.s_fixedTime += fdt;
-                Time.s_fixedUnscaledTime += Time.fixedUnscaledDeltaTime;
                 Time.s_inFixed = true;
                 try { Run(stage); } finally { Time.s_inFixed = false; }
                 FixedStepsLastFrame++;
@@ -276,17 +258,13 @@ namespace UnityEngine.StandIn
             if (Time.s_fixedTime + fdt <= Time.s_time) Time.s_fixedTime = Time.s_time; // a backlog beyond the cap is dropped
         }
 
-        /// <summary>OnApplicationQuit on every live behaviour, Application.quitting, then every object is destroyed.
-        /// Called inside a frame (Application.Quit from a script) it happens when the frame ends.</summary>
+        /// <summary>OnApplicationQuit on every live behaviour, then every object is destroyed.</summary>
         public static void Quit()
         {
-            if (InFrame) { s_quitRequested = true; return; }
             if (s_quit) return;
             s_quit = true;
             foreach (var b in Lifecycle.s_behaviours.ToArray())
                 if (!b.m_destroyed && b.m_go.activeInHierarchy) Lifecycle.Send(b, Msg.OnApplicationQuit);
-            Application.RaiseQuitting();
-            Application.isPlaying = false;
             foreach (var o in Object.s_live.ToArray()) if (o is GameObject g && (object)g.transform.parent == null) Object.DestroyImmediate(g);
             foreach (var o in Object.s_live.ToArray()) Object.DestroyImmediate(o);
         }
@@ -298,7 +276,7 @@ namespace UnityEngine.StandIn
                 (typeof(L.TimeUpdate), new (Type, Action)[] { (typeof(L.TimeUpdate.WaitForLastPresentationAndUpdateTime), WaitAndUpdateTime) }),
                 (typeof(L.Initialization), new (Type, Action)[] {
                     (typeof(L.Initialization.UpdateCameraMotionVectors), CameraMotionVectors),
-                    (typeof(L.Initialization.DirectorSampleTime), () => s_directorDt = Time.deltaTime),
+                    (typeof(L.Initialization.DirectorSampleTime), () => { }),
                     (typeof(L.Initialization.AsyncUploadTimeSlicedUpdate), Uploads) }),
                 (typeof(L.EarlyUpdate), new (Type, Action)[] {
                     (typeof(L.EarlyUpdate.UpdatePreloading), SceneManagement.SceneManager.UpdatePreloading),
@@ -308,7 +286,7 @@ namespace UnityEngine.StandIn
                 (typeof(L.FixedUpdate), new (Type, Action)[] {
                     (typeof(L.FixedUpdate.ScriptRunBehaviourFixedUpdate), () => { Lifecycle.RunPendingStarts(); Lifecycle.Broadcast(Msg.FixedUpdate); }),
                     (typeof(L.FixedUpdate.PhysicsFixedUpdate), Physics),
-                    (typeof(L.FixedUpdate.ScriptRunDelayedFixedFrameRate), () => Coroutines.Resume(Coroutines.WFixed)) }),
+                    (typeof(L.FixedUpdate.ScriptRunDelayedFixedFrameRate), () => { }) }),
                 (typeof(L.PreUpdate), new (Type, Action)[] {
                     (typeof(L.PreUpdate.PhysicsUpdate), Interpolate),
                     (typeof(L.PreUpdate.NewInputUpdate), Keyboard.Update) }),
@@ -316,7 +294,7 @@ namespace UnityEngine.StandIn
                     (typeof(L.Update.ScriptRunBehaviourUpdate), () => { Lifecycle.RunPendingStarts(); Lifecycle.Broadcast(Msg.Update); }),
                     (typeof(L.Update.ScriptRunDelayedDynamicFrameRate), () => Coroutines.Resume(Coroutines.WFrame)) }),
                 (typeof(L.PreLateUpdate), new (Type, Action)[] {
-                    (typeof(L.PreLateUpdate.DirectorUpdateAnimationBegin), Animate),
+                    (typeof(L.PreLateUpdate.DirectorUpdateAnimationBegin), () => { }),
                     (typeof(L.PreLateUpdate.ParticleSystemBeginUpdateAll), () => { foreach (var p in Live<ParticleSystem>()) p.Simulate(Time.deltaTime); }),
                     (typeof(L.PreLateUpdate.ScriptRunBehaviourLateUpdate), () => Lifecycle.Broadcast(Msg.LateUpdate)) }),
                 (typeof(L.PostLateUpdate), new (Type, Action)[] {
@@ -360,12 +338,9 @@ namespace UnityEngine.StandIn
             double now = Time.realtimeSinceStartupAsDouble;
             double udt = s_lastStart >= 0 ? now - s_lastStart : Time.fixedDeltaTime;
             s_lastStart = now;
-            Time.s_unscaledDelta = (float)udt;
-            Time.s_unscaledTime += udt;
             float dt = (float)Math.Min(udt, Time.maximumDeltaTime) * Time.timeScale;
             Time.s_delta = dt;
             Time.s_time += dt;
-            Time.s_smooth = Time.s_smooth <= 0 ? dt : Time.s_smooth * 0.8f + dt * 0.2f;
         }
 
         static readonly Dictionary<Camera, Vector3> s_prevCamPos = new Dictionary<Camera, Vector3>();
@@ -406,14 +381,9 @@ namespace UnityEngine.StandIn
             foreach (var rb in Live<Rigidbody>()) if (!rb.IsSleeping()) s_renderPos[rb] = rb.transform.position + rb.velocity * ahead;
         }
 
-        static void Animate()
-        {
-            foreach (var a in Live<Animator>()) if (a.enabled) a.m_time += s_directorDt * a.speed;
-        }
-
         static void Audio()
         {
-            float level = 0, dt = Time.deltaTime;
+            float dt = Time.deltaTime;
             foreach (var s in Live<AudioSource>())
             {
                 if (!s.isPlaying) continue;
@@ -422,9 +392,7 @@ namespace UnityEngine.StandIn
                 {
                     if (s.loop) s.time %= s.clip.length; else { s.Stop(); continue; }
                 }
-                level += s.volume;
             }
-            AudioLevel = level;
         }
 
         static void Gather()
@@ -433,7 +401,7 @@ namespace UnityEngine.StandIn
             foreach (var o in Object.s_live)
             {
                 if (!(o is Component c) || c.m_destroyed || c.m_go == null || !c.m_go.activeInHierarchy) continue;
-                if (c is Renderer r) { r.isVisible = false; if (r.enabled) s_renderers.Add(r); }
+                if (c is Renderer r) { if (r.enabled) s_renderers.Add(r); }
                 else if (c is Light l && l.enabled && l.intensity > 0) s_lights.Add(l);
                 else if (c is ParticleSystem p && p.m_count > 0) s_particles.Add(p);
             }
@@ -462,7 +430,6 @@ namespace UnityEngine.StandIn
                 int last = -1;
                 foreach (var r in visible)
                 {
-                    r.isVisible = true;
                     RenderStats.Draw(10 + r.MaterialKey, r.Triangles, r.Vertices, r.MaterialKey != last);
                     last = r.MaterialKey;
                     var rp = r.transform.position;

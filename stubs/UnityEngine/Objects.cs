@@ -9,9 +9,8 @@ using UnityEngine.StandIn;
 namespace UnityEngine
 {
     [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { HideAndDontSave = 61 }
     public enum FindObjectsSortMode { None, InstanceID }
-    public enum FindObjectsInactive { Exclude, Include }
 
     public class Object
     {
@@ -35,7 +34,6 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
 
         internal static bool IsNull(Object o) => (object)o == null || o.m_destroyed;
-        public static implicit operator bool(Object o) => !IsNull(o);
         public static bool operator ==(Object a, Object b)
         {
             bool an = IsNull(a), bn = IsNull(b);
@@ -76,29 +74,19 @@ namespace UnityEngine
             go.transform.root.gameObject.m_scene = SceneManager.DontDestroyOnLoadHandle;
         }
 
-        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindObjectsByType<T>(FindObjectsInactive.Exclude, sortMode);
-        public static T[] FindObjectsByType<T>(FindObjectsInactive inactive, FindObjectsSortMode sortMode) where T : Object
+        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object
         {
             var list = new List<T>();
             foreach (var o in s_live)
             {
                 if (!(o is T t) || o.m_destroyed) continue;
-                if (inactive == FindObjectsInactive.Exclude)
-                {
-                    var go = o as GameObject ?? (o as Component)?.m_go;
-                    if ((object)go != null && !go.activeInHierarchy) continue;
-                }
+                var go = o as GameObject ?? (o as Component)?.m_go;
+                if ((object)go != null && !go.activeInHierarchy) continue;
                 list.Add(t);
             }
             if (sortMode == FindObjectsSortMode.InstanceID) list.Sort((a, b) => a.m_id.CompareTo(b.m_id));
             return list.ToArray();
         }
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsByType<T>(FindObjectsSortMode.InstanceID);
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object =>
-            FindObjectsByType<T>(includeInactive ? FindObjectsInactive.Include : FindObjectsInactive.Exclude, FindObjectsSortMode.InstanceID);
-        public static T FindObjectOfType<T>() where T : Object { var a = FindObjectsByType<T>(FindObjectsSortMode.InstanceID); return a.Length > 0 ? a[0] : null; }
-        public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
     }
 
     public sealed class GameObject : Object
@@ -120,11 +108,7 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type componentType) => Lifecycle.Add(this, componentType);
         public T GetComponent<T>() { foreach (var c in m_components) if (c is T t && !c.m_destroyed) return t; return default; }
-        public Component GetComponent(Type type) { foreach (var c in m_components) if (type.IsInstanceOfType(c) && !c.m_destroyed) return c; return null; }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in m_components) if (c is T t && !c.m_destroyed) l.Add(t); return l.ToArray(); }
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) { var a = GetComponentsInChildren<T>(includeInactive); return a.Length > 0 ? a[0] : default; }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -133,27 +117,8 @@ namespace UnityEngine
             Walk(this);
             return l.ToArray();
         }
-        public T GetComponentInParent<T>() { for (var t = transform; (object)t != null; t = t.parent) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; } return default; }
 
-        public bool activeSelf => m_activeSelf;
         public bool activeInHierarchy { get { var p = transform?.parent; return !m_destroyed && m_activeSelf && ((object)p == null || p.gameObject.activeInHierarchy); } }
-        public void SetActive(bool value)
-        {
-            if (m_activeSelf == value || m_destroyed) return;
-            bool was = activeInHierarchy;
-            m_activeSelf = value;
-            if (was != activeInHierarchy) Lifecycle.ActiveChanged(this, !was);
-        }
-        public Scene scene => new Scene(transform.root.gameObject.m_scene);
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
-        public bool CompareTag(string t) => tag == t;
-        public GameObject gameObject => this;
-        public static GameObject Find(string name)
-        {
-            foreach (var o in s_live) if (o is GameObject g && !g.m_destroyed && g.activeInHierarchy && g.name == name) return g;
-            return null;
-        }
     }
 
     public class Component : Object
@@ -163,17 +128,9 @@ namespace UnityEngine
         public Component() { m_go = s_constructing; }
         public GameObject gameObject => m_go;
         public Transform transform => m_go?.transform;
-        public string tag { get => m_go.tag; set => m_go.tag = value; }
-        public bool CompareTag(string t) => m_go.tag == t;
         public T GetComponent<T>() => m_go.GetComponent<T>();
-        public Component GetComponent(Type type) => m_go.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => m_go.TryGetComponent(out component);
         public T[] GetComponents<T>() => m_go.GetComponents<T>();
-        public T GetComponentInChildren<T>() => m_go.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => m_go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => m_go.GetComponentsInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => m_go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_go.GetComponentInParent<T>();
         // Native components react to their object becoming live or going away (e.g. play on awake).
         internal virtual void NativeAwake() { }
     }
@@ -200,7 +157,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool m_awoken, m_started, m_live; // m_live: OnEnable has run and OnDisable has not
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -212,10 +168,6 @@ namespace UnityEngine
             }
             return Coroutines.Start(this, routine);
         }
-        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine, null);
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, null, routine);
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
@@ -236,7 +188,6 @@ namespace UnityEngine
         Transform m_parent;
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
-        public Vector3 localScale { get; set; } = Vector3.one;
         public Vector3 position
         {
             get => (object)m_parent == null ? localPosition : m_parent.position + m_parent.rotation * localPosition;
@@ -247,14 +198,9 @@ namespace UnityEngine
             get => (object)m_parent == null ? localRotation : m_parent.rotation * localRotation;
             set => localRotation = (object)m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 forward => rotation * Vector3.forward;
         public Transform parent { get => m_parent; set => SetParent(value, true); }
         public Transform root { get { var t = this; while ((object)t.m_parent != null) t = t.m_parent; return t; } }
-        public int childCount => m_children.Count;
-        public Transform GetChild(int index) => m_children[index];
         public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if ((object)p == m_parent) return;
@@ -267,7 +213,6 @@ namespace UnityEngine
             if (worldPositionStays) { position = wp; rotation = wr; }
             if (was != m_go.activeInHierarchy) Lifecycle.ActiveChanged(m_go, !was);
         }
-        public Transform Find(string n) { foreach (var c in m_children) if (c.name == n) return c; return null; }
         internal void Detach() { if ((object)m_parent != null) { m_parent.m_children.Remove(this); m_parent = null; } }
     }
 
@@ -276,7 +221,6 @@ namespace UnityEngine
         internal IEnumerator m_routine;
         internal MonoBehaviour m_owner;
         internal int m_wait; // a Coroutines.W* value
-        internal float m_until;
         internal int m_frame;
         internal object m_waitOn;
         internal bool m_done;
@@ -284,50 +228,14 @@ namespace UnityEngine
     }
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction { internal float m_Seconds; public WaitForSeconds(float seconds) { m_Seconds = seconds; } }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_until;
-        public WaitForSecondsRealtime(float time) { m_until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < m_until;
-    }
-    public class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_p; public WaitUntil(Func<bool> predicate) { m_p = predicate; }
-        public override bool keepWaiting => !m_p();
-    }
-    public class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_p; public WaitWhile(Func<bool> predicate) { m_p = predicate; }
-        public override bool keepWaiting => m_p();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_done;
-        internal Action m_run;
-        Action<AsyncOperation> m_completed;
         public bool isDone => m_done;
-        public float progress => m_done ? 1f : 0f;
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_done) value(this); else m_completed += value; }
-            remove { m_completed -= value; }
-        }
         internal void Complete()
         {
             m_done = true;
-            try { m_completed?.Invoke(this); } catch (Exception e) { Debug.LogException(e); }
             Coroutines.Wake(this);
         }
     }
@@ -495,5 +403,4 @@ namespace UnityEngine
     }
 
     public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
-    public class UnassignedReferenceException : Exception { public UnassignedReferenceException(string message) : base(message) { } }
 }

@@ -10,26 +10,16 @@ namespace Unity.Profiling
     {
         readonly string m_name;
         public ProfilerCategory(string categoryName) { m_name = categoryName; }
-        public string Name => m_name;
         public static ProfilerCategory Render => new ProfilerCategory("Render");
-        public static ProfilerCategory Scripts => new ProfilerCategory("Scripts");
-        public static ProfilerCategory Gui => new ProfilerCategory("GUI");
-        public static ProfilerCategory Physics => new ProfilerCategory("Physics");
-        public static ProfilerCategory Animation => new ProfilerCategory("Animation");
-        public static ProfilerCategory Audio => new ProfilerCategory("Audio");
         public static ProfilerCategory Memory => new ProfilerCategory("Memory");
-        public static ProfilerCategory Internal => new ProfilerCategory("Internal");
-        public static ProfilerCategory Loading => new ProfilerCategory("Loading");
-        public static ProfilerCategory Network => new ProfilerCategory("Network");
-        public static ProfilerCategory Input => new ProfilerCategory("Input");
         public override string ToString() => m_name;
     }
 
     [Flags]
     public enum ProfilerRecorderOptions
     {
-        None = 0, StartImmediately = 1, KeepAliveDuringDomainReload = 2, CollectOnlyOnCurrentThread = 4,
-        WrapAroundWhenCapacityReached = 8, SumAllSamplesInFrame = 16, GpuRecorder = 64,
+        StartImmediately = 1,
+        WrapAroundWhenCapacityReached = 8, SumAllSamplesInFrame = 16,
         Default = StartImmediately | WrapAroundWhenCapacityReached | SumAllSamplesInFrame
     }
 
@@ -48,19 +38,10 @@ namespace Unity.Profiling
             m_counter = Counters.Find(statName);
             m_handle = m_counter > 0 ? Counters.Open(m_counter, (options & ProfilerRecorderOptions.StartImmediately) != 0) : 0;
         }
-        public ProfilerRecorder(string statName, int capacity = 1, ProfilerRecorderOptions options = ProfilerRecorderOptions.Default)
-            : this(ProfilerCategory.Internal, statName, capacity, options) { }
 
         public bool Valid => m_handle != 0 && Counters.IsOpen(m_handle);
-        public bool IsRunning => Valid && Counters.IsRunning(m_handle);
         public void Start() { if (Valid) Counters.SetRunning(m_handle, true); }
-        public void Stop() { if (Valid) Counters.SetRunning(m_handle, false); }
-        public void Reset() { }
         public long LastValue => Valid ? Counters.Last(m_handle) : throw new InvalidOperationException("The ProfilerRecorder is not valid");
-        public double LastValueAsDouble => LastValue;
-        public long CurrentValue => Valid ? Counters.Current(m_counter) : 0;
-        public int Count => Valid && Counters.IsRunning(m_handle) && Counters.Last(m_handle) != long.MinValue ? 1 : 0;
-        public int Capacity => 1;
         public void Dispose() { if (m_handle != 0) Counters.Close(m_handle); m_handle = 0; }
     }
 }
@@ -69,13 +50,8 @@ namespace UnityEngine.Profiling
 {
     public static class Profiler
     {
-        public static bool enabled { get; set; }
         public static long GetMonoUsedSizeLong() => GC.GetTotalMemory(false);
-        public static long GetMonoHeapSizeLong() => GC.GetTotalMemory(false);
         public static long GetTotalAllocatedMemoryLong() => Environment.WorkingSet;
-        public static long GetTotalReservedMemoryLong() => Environment.WorkingSet;
-        public static void BeginSample(string name) { }
-        public static void EndSample() { }
     }
 }
 
@@ -95,11 +71,9 @@ namespace UnityEngine.StandIn
         internal static int Find(string name) { int i = Array.IndexOf(s_names, name); return i > 0 ? i : 0; }
         internal static int Open(int counter, bool running) { s_recs[++s_nextHandle] = new Rec { Counter = counter, Running = running }; return s_nextHandle; }
         internal static bool IsOpen(int h) => s_recs.ContainsKey(h);
-        internal static bool IsRunning(int h) => s_recs.TryGetValue(h, out var r) && r.Running;
         internal static void SetRunning(int h, bool on) { if (s_recs.TryGetValue(h, out var r)) r.Running = on; }
         internal static void Close(int h) => s_recs.Remove(h);
         internal static long Last(int h) => s_recs.TryGetValue(h, out var r) && r.Last != long.MinValue ? r.Last : 0;
-        internal static long Current(int counter) => counter == GcAlloc ? GC.GetAllocatedBytesForCurrentThread() - s_allocStart : counter == TotalMem ? Environment.WorkingSet : Render(counter);
         static long Render(int c) => c == Draws ? RenderStats.Draws : c == Batches ? RenderStats.Batches : c == SetPass ? RenderStats.SetPass : c == Tris ? RenderStats.Triangles : c == Verts ? RenderStats.Vertices : 0;
 
         internal static void BeginFrame()

@@ -14,13 +14,8 @@ namespace UnityEngine.SceneManagement
         internal int m_Handle;
         internal Scene(int handle) { m_Handle = handle; }
         SceneManager.Data D => SceneManager.Get(m_Handle);
-        public int handle => m_Handle;
         public string name => D?.Name;
-        public string path => D != null ? "Assets/Scenes/" + D.Name + ".unity" : null;
-        public int buildIndex => D?.BuildIndex ?? -1;
-        public bool isLoaded => D != null && D.Loaded;
         public bool IsValid() => D != null && D.Loaded;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects()
         {
             var l = new List<GameObject>();
@@ -28,8 +23,6 @@ namespace UnityEngine.SceneManagement
                 if (o is GameObject g && !g.m_destroyed && (object)g.transform.parent == null && g.m_scene == m_Handle) l.Add(g);
             return l.ToArray();
         }
-        public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
-        public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public bool Equals(Scene o) => m_Handle == o.m_Handle;
         public override bool Equals(object o) => o is Scene s && Equals(s);
         public override int GetHashCode() => m_Handle;
@@ -38,27 +31,23 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        internal sealed class Data { public int Handle, BuildIndex; public string Name; public bool Loaded; }
+        internal sealed class Data { public int Handle; public string Name; public bool Loaded; }
         internal const int DontDestroyOnLoadHandle = 1;
         static readonly List<Data> s_scenes = new List<Data>(); // loaded, without the DontDestroyOnLoad scene
         static readonly Dictionary<int, Data> s_all = new Dictionary<int, Data>(); // names stay readable after unload
-        static readonly Data s_ddol = new Data { Handle = DontDestroyOnLoadHandle, Name = "DontDestroyOnLoad", BuildIndex = -1, Loaded = true };
-        static readonly List<string> s_buildNames = new List<string>();
+        static readonly Data s_ddol = new Data { Handle = DontDestroyOnLoadHandle, Name = "DontDestroyOnLoad", Loaded = true };
         static readonly List<KeyValuePair<AsyncOperation, Action>> s_queue = new List<KeyValuePair<AsyncOperation, Action>>();
         internal static readonly Dictionary<string, Action<Scene>> s_builders = new Dictionary<string, Action<Scene>>();
         static int s_next = 2, s_active, s_loading;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         static SceneManager() { s_active = Create("Main").Handle; }
 
         static Data Create(string name)
         {
-            int bi = s_buildNames.IndexOf(name);
-            if (bi < 0) { s_buildNames.Add(name); bi = s_buildNames.Count - 1; }
-            var d = new Data { Handle = s_next++, Name = name, BuildIndex = bi, Loaded = true };
+            var d = new Data { Handle = s_next++, Name = name, Loaded = true };
             s_scenes.Add(d); s_all[d.Handle] = d;
             return d;
         }
@@ -69,27 +58,11 @@ namespace UnityEngine.SceneManagement
         }
         internal static int SceneForNewObject() => s_loading != 0 ? s_loading : s_active;
 
-        public static int sceneCount => s_scenes.Count;
-        public static int loadedSceneCount => s_scenes.Count;
         public static Scene GetActiveScene() => new Scene(s_active);
-        public static Scene GetSceneAt(int index) => new Scene(s_scenes[index].Handle);
-        public static Scene GetSceneByName(string name) { foreach (var d in s_scenes) if (d.Name == name) return new Scene(d.Handle); return default; }
-        public static bool SetActiveScene(Scene scene)
-        {
-            var d = Get(scene.m_Handle);
-            if (d == null || d == s_ddol || !d.Loaded) return false;
-            var old = GetActiveScene();
-            s_active = d.Handle;
-            if (old != scene) Raise(() => activeSceneChanged?.Invoke(old, scene));
-            return true;
-        }
 
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Enqueue(() => Load(sceneName, mode));
 
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             var d = Get(scene.m_Handle);
@@ -128,10 +101,7 @@ namespace UnityEngine.SceneManagement
             {
                 if (s_builders.TryGetValue(name, out var build)) Raise(() => build(scene));
                 if (mode == LoadSceneMode.Single)
-                {
                     s_active = d.Handle;
-                    Time.s_levelLoadTime = Time.s_time;
-                }
                 Raise(() => sceneLoaded?.Invoke(scene, mode));
             }
             finally { s_loading = 0; }
