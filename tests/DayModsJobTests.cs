@@ -8,15 +8,12 @@ namespace PerfWatcher.Tests
     /// <summary>Day Info jobs that read LethalLevelLoader, BrutalCompanyMinus, TimeDilation, MoonRotation and Coroner.</summary>
     public class DayModsJobTests
     {
-        // The labels of each gui dump of a run, in order.
-        static string[] Guis(HostRun r) => r.Output.Split("> gui ").Skip(1)
-            .Select(c => string.Join("\n", c.Split('\n').Skip(1).TakeWhile(l => l.StartsWith("> |") || l.StartsWith("> label")))).ToArray();
 
         [Fact]
         public void InteriorOddsInOrbitAndThePickedInteriorOnTheMoon()
         {
             const string script = "frames 125 5\nkey P\nkey I\nframes 3\ngui\nmoon Rend\nframes 2\ngui\nlever\nframes 100 10\ngui\nkey Shift+I\nframes 3\ngui\n";
-            var g = Guis(HostRun.Run(script));
+            var g = HostRun.Run(script).Guis();
             Assert.Contains("| Interiors: Facility 91% · Mineshaft 9%", g[0]);
             Assert.Contains("| <b>REND</b> · 550 credits · risk A", g[1]);
             Assert.Contains("| Interiors: Haunted Mansion 87% · Facility 13%", g[1]);
@@ -27,7 +24,7 @@ namespace PerfWatcher.Tests
             Assert.Contains("| " + name + " — " + pct + "% on Rend · Roomy (1.8 of usual)", g[3]);
             Assert.Contains("| <color=#9a9a9a>Could have been: Haunted Mansion 87% · Facility 13%</color>", g[3]);
 
-            var bare = Guis(HostRun.Run(script, bare: true));
+            var bare = HostRun.Run(script, bare: true).Guis();
             Assert.Contains("| <b>REND</b> · risk A", bare[1]);
             Assert.DoesNotContain("Interiors:", bare[1]);
             Assert.Matches(@"\| <color=#9A9A9A>85 Rend · Level\dFlow x1\.8 · ", bare[2]);
@@ -51,7 +48,7 @@ namespace PerfWatcher.Tests
         public void EventsGroupedByTypeOnHostAndClientAndInTheDayLine()
         {
             var host = HostRun.Run("frames 125 5\n" + Seven + "key P\nmoon Vow\nlever\nframes 80 5\nkey I\nframes 3\ngui\nkey Shift+I\nframes 3\ngui\nframes 90 100\nkey P\nframes 2\n");
-            var g = Guis(host);
+            var g = host.Guis();
             var shortView = g[0].Split("| Events:")[1];
             Assert.Equal(5, Regex.Matches(shortView.Split("+2 more")[0], @"\|   <color=#[0-9A-F]{6}>").Count);
             Assert.Contains("|   +2 more (Shift+I)", shortView);
@@ -67,7 +64,7 @@ namespace PerfWatcher.Tests
             Assert.Contains("Fireflies", names);
             Assert.Contains("BigBonus", names);
 
-            var client = Guis(HostRun.Run("frames 125 5\n" + Seven + "client 40\nlever\nframes 80 5\nkey I\nframes 3\nkey Shift+I\nframes 3\ngui\n"));
+            var client = HostRun.Run("frames 125 5\n" + Seven + "client 40\nlever\nframes 80 5\nkey I\nframes 3\nkey Shift+I\nframes 3\ngui\n").Guis();
             Assert.Contains("|   <color=#00FF00>Big Bonus</color> — The Company sends you a big credit bonus", client[0]);
             Assert.Contains("|   <color=#FFFFFF>Fireflies</color>", client[0]);
             Assert.DoesNotContain("Waiting for host", client[0]);
@@ -78,12 +75,12 @@ namespace PerfWatcher.Tests
         {
             const string script = "frames 125 5\nset TimeDilation.DilationState.Chance 1\nset BrutalCompanyMinus.Minus.Manager.inverseTimeSpeedMultiplier 0.8\n"
                 + "key I\nframes 3\ngui\nlever\nframes 80 5\nkey Shift+I\nframes 3\ngui\ndie Blast\nframes 70 20\ngui\n";
-            var g = Guis(HostRun.Run(script));
+            var g = HostRun.Run(script).Guis();
             Assert.Matches(@"\| Also: [1-3] of 4 moons in autopilot range today", g[0]);
             Assert.Matches(@"\| (Long day: about \d+% longer|Short day: about \d+% shorter) \(time dilation\); the clock runs 1\.25x as fast here\n> \|   <color=#9a9a9a>[^<]+</color>", g[1]);
             Assert.Matches(@"\|   <color=#9a9a9a>Player \((Blown to pieces|Caught in an explosion) in the ship\)</color>", g[2]);
 
-            var bare = Guis(HostRun.Run(script, bare: true));
+            var bare = HostRun.Run(script, bare: true).Guis();
             Assert.DoesNotContain("autopilot", bare[0]);
             Assert.DoesNotContain("time dilation", bare[1]);
             Assert.DoesNotContain("clock runs", bare[1]);

@@ -25,6 +25,9 @@ namespace PerfWatcher.Tests
             return d?.FullName ?? throw new InvalidOperationException("PerfWatcher.sln not found above the test folder");
         }
 
+        /// <summary>The mod stand-ins the host installs unless --bare.</summary>
+        public static string PayloadMods => Path.Combine(Path.GetDirectoryName(HostDll()), "payload", "mods");
+
         static string HostDll()
         {
             var bin = Path.Combine(RepoRoot, "example", "bin");
@@ -59,6 +62,10 @@ namespace PerfWatcher.Tests
             if (!p.WaitForExit(120000)) { p.Kill(true); throw new TimeoutException("host did not finish"); }
             return new HostRun { Root = root, Output = outp.Result + err.Result, ExitCode = p.ExitCode };
         }
+
+        /// <summary>The label and text lines of each `gui` the run printed, in order.</summary>
+        public string[] Guis() => Output.Split("> gui ").Skip(1)
+            .Select(c => string.Join("\n", c.Split('\n').Skip(1).TakeWhile(l => l.StartsWith("> |") || l.StartsWith("> label")))).ToArray();
 
         public string PerfDir => Path.Combine(Root, "BepInEx", "PerfWatcher");
 

@@ -6,9 +6,6 @@ namespace PerfWatcher.Tests
     /// <summary>The jobs that read other mods: rebindable keys, the Mimic+ link and the extra Day Info lines.</summary>
     public class LinkJobTests
     {
-        // The labels of each gui dump of a run, in order.
-        static string[] Guis(HostRun r) => r.Output.Split("> gui ").Skip(1)
-            .Select(c => string.Join("\n", c.Split('\n').Skip(1).TakeWhile(l => l.StartsWith("> |") || l.StartsWith("> label")))).ToArray();
 
         [Fact]
         public void WithInputUtilsTheKeysAreItsActions()
@@ -19,7 +16,7 @@ namespace PerfWatcher.Tests
             Assert.Contains("PerfWatcher 1.5.1 loaded. Press the PerfWatcher key (default P, see controls menu) to start monitoring.", r.Output);
             Assert.Single(Regex.Matches(r.Output, "PerfWatcher on, logging to"));
             Assert.True(r.Output.IndexOf("PerfWatcher on, logging to") > r.Output.IndexOf("> key P next frame"));
-            var g = Guis(r);
+            var g = r.Guis();
             Assert.Contains("1/5 Summary", g[0]);
             Assert.Contains("2/5 Mods", g[1]);
             Assert.Contains("Snapshot written to perf-", g[2]);
@@ -51,7 +48,7 @@ namespace PerfWatcher.Tests
         public void MimicPlusShowsOnPanelOverlayAndLogUnlessTurnedOff()
         {
             var on = HostRun.Run(MimicScript);
-            var g = Guis(on);
+            var g = on.Guis();
             Assert.Contains("| Mimic+ cloning a voice", g[0]);
             Assert.Contains("| Radio: 2 mimics nearby", g[1]);
             Assert.Contains("<b>MIMIC+</b>\n> | Radio: 2 mimics nearby\n> |   <color=#9a9a9a>Heard Bob at the door</color>\n> |   <color=#9a9a9a>Copied Alice once</color>", g[2]);
@@ -65,7 +62,7 @@ namespace PerfWatcher.Tests
             Assert.Contains(on.Of("stutter"), st => st.TryGetProperty("mimicplus", out var m) && m.GetString() == "voice-clone");
 
             var off = HostRun.Run(MimicScript, "[DayInfo]\nDayShowMimic = false\n");
-            var shown = string.Concat(Guis(off));
+            var shown = string.Concat(off.Guis());
             Assert.Contains("<b>CREW</b>", shown);
             foreach (var l in new[] { "Mimic+ cloning", "Radio: 2 mimics", "MIMIC+", "Heard Bob" }) Assert.DoesNotContain(l, shown);
             Assert.Empty(off.Of("mimicplus"));
@@ -92,7 +89,7 @@ namespace PerfWatcher.Tests
         [Fact]
         public void ExtraModLinesShowWithTheirModsAndHideWhenOffOrAbsent()
         {
-            var g = Guis(HostRun.Run(ExtrasScript));
+            var g = HostRun.Run(ExtrasScript).Guis();
             Assert.Matches(@"\| Forecast: [^\n]*\n> \| Signal: 30% interference chance\n", g[0]);
             InOrder(g[1], "<b>WEATHER</b>", "| Signal: 30% interference chance", "<b>INTERIOR</b>");
             InOrder(g[2], "<b>WEATHER</b>", "| Signal: heavy interference", "<b>INTERIOR</b>", "| Size scaling: 1.50 vs 1.00 | scrap x1.25",
@@ -104,7 +101,7 @@ namespace PerfWatcher.Tests
             var bare = HostRun.Run(ExtrasScript, bare: true);
             foreach (var r in new[] { off, bare })
             {
-                var shown = string.Concat(Guis(r));
+                var shown = string.Concat(r.Guis());
                 Assert.Contains("<b>INTERIOR</b>", shown);
                 foreach (var l in ExtraLines) Assert.DoesNotContain(l, shown);
             }

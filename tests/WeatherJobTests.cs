@@ -14,8 +14,6 @@ namespace PerfWatcher.Tests
         // Past the plug-in's hook install, then the panel opened in its full view and closed again.
         const string Start = "frames 130 5\nkey I\nframes 1\nkey Shift+I\nframes 1\nkey I\nframes 1\n";
 
-        static string[] Guis(HostRun r) => r.Output.Split("> gui ").Skip(1)
-            .Select(c => string.Join("\n", c.Split('\n').Skip(1).TakeWhile(l => l.StartsWith("> |") || l.StartsWith("> label")))).ToArray();
 
         [Fact]
         public void TheHostsWeatherPassGivesTodaysOddsAndTheirContext()
@@ -27,7 +25,7 @@ namespace PerfWatcher.Tests
                 + "set WeatherTweaks.UncertainWeather.Enabled true\n" + Day
                 + "moon Assurance\nframes 3\ngui\nset WeatherTweaks.UncertainWeather.Enabled false\n"
                 + "lever\nframes 80 5\ngui\ntime 0.5\nframes 3\ngui\ntakeoff\nframes 30 5\ngui\n");
-            var g = Guis(r);
+            var g = r.Guis();
             Assert.Equal(8, g.Length);
             // Day 2 on Vow: today's chance against yesterday's weather; the usual share once worked out.
             Assert.Matches(@"<b>VOW</b>[\s\S]*Flooded</color> — \d+% today \(yesterday was Clear\) · usual: working it out", g[0]);
@@ -56,7 +54,7 @@ namespace PerfWatcher.Tests
             File.WriteAllText(Path.Combine(root, "BepInEx", "config", "MoonsListTidy.cfg"), "[General]\nHideFuture = true\n");
             var r = HostRun.Run("frames 130 5\nclient 40\nkey I\nframes 1\nkey Shift+I\nframes 1\nmoon Experimentation\nframes 3\ngui\n"
                 + Day + "moon Experimentation\nframes 3\ngui\n" + Day + Day + "moon Assurance\nframes 3\ngui\n", root: root);
-            var g = Guis(r);
+            var g = r.Guis();
             Assert.Contains(" — first day: vanilla-style weather", g[0]);   // the lobby's weathers on joining
             Assert.Matches(@"Stormy</color> — \d+% today \(yesterday was Clear\) · about \d+% of days here", g[1]);
             Assert.Matches(@"Today's odds: Clear \d+% · Foggy \d+%", g[1]);
@@ -72,19 +70,10 @@ namespace PerfWatcher.Tests
             var root = HostRun.NewRoot();
             var plugins = Path.Combine(root, "BepInEx", "plugins");
             Directory.CreateDirectory(plugins);
-            foreach (var f in Directory.GetFiles(PayloadMods()).Where(f => !Path.GetFileName(f).StartsWith("WeatherTweaks.")))
+            foreach (var f in Directory.GetFiles(HostRun.PayloadMods).Where(f => !Path.GetFileName(f).StartsWith("WeatherTweaks.")))
                 File.Copy(f, Path.Combine(plugins, Path.GetFileName(f)));
             var r = HostRun.Run("frames 130 5\n" + Day + Day + "moon Vow\nkey I\nframes 2\ngui\n", bare: true, root: root);
-            Assert.Contains("| Forecast: Stormy + Flooded", Guis(r)[0]);
-        }
-
-        static string PayloadMods()
-        {
-            var d = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(d.FullName, "PerfWatcher.sln"))) d = d.Parent;
-            var host = Directory.GetFiles(Path.Combine(d.FullName, "example", "bin"), "Host.dll", SearchOption.AllDirectories)
-                .OrderByDescending(File.GetLastWriteTimeUtc).First();
-            return Path.Combine(Path.GetDirectoryName(host), "payload", "mods");
+            Assert.Contains("| Forecast: Stormy + Flooded", r.Guis()[0]);
         }
     }
 }
