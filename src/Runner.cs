@@ -456,9 +456,10 @@ internal sealed class Runner : MonoBehaviour
     void WriteSummary(double t)
     {
         // Floor of 1 ms keeps the log rate finite. The frame window passed below is capped at 10
-        // s.
+        // s and stops a microsecond short of dt, so the frame that closed the previous interval
+        // is left out.
         double dt = Math.Max(0.001, t - _intStart);
-        Frames.ComputeFrames(t, t, Math.Min(10, dt));
+        Frames.ComputeFrames(t, t, Math.Min(10, dt - 1e-6));
         Frames.ComputeRates(t);
 
         var j = Session.J.Begin("sum", t);

@@ -64,8 +64,7 @@ namespace PerfWatcher
             {
                 LimitHit = true;
                 // Reports the cap back in MB, e.g. 104857 bytes prints as 0.1.
-                line = J.Begin("limit", _r.Now).N("mb", _maxBytes / 1048576.0).S("note", "MaxFileSizeMB reached: summaries stop, events continue").End();
-                Push(line);
+                Push(J.Begin("limit", _r.Now).N("mb", _maxBytes / 1048576.0).S("note", "MaxFileSizeMB reached: summaries stop, events continue").End());
                 if (droppable) return;
             }
             Push(line);

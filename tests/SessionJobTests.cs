@@ -60,9 +60,22 @@ namespace PerfWatcher.Tests
             var types = r.Lines().Select(l => l.GetProperty("t").GetString()).ToList();
             int limit = types.IndexOf("limit");
             Assert.True(limit > 0, string.Join(",", types.Distinct()));
+            Assert.Single(types, "limit");
+            Assert.Equal(150, types.Count(t => t == "snapshot"));   // the snapshot that crossed the cap is kept
             Assert.DoesNotContain("sum", types.Skip(limit));
             Assert.Equal("session_end", types[^1]);
             Assert.True(r.Lines()[^1].GetProperty("limitHit").GetBoolean());
+        }
+
+        [Fact]
+        public void EachSummarysLowsComeFromItsOwnInterval()
+        {
+            var r = HostRun.Run("key P\nframes 170 10\nstall 600\nframes 1 10\nframes 250 10\n", "[Log]\nSummaryIntervalSeconds = 2\n", bare: true);
+            var sums = r.Of("sum");
+            Assert.True(sums.Count >= 2);
+            Assert.True(sums[0].GetProperty("worst").GetDouble() >= 600);
+            // No low is slower than the interval's own worst frame, so the 600 ms frame stays in the first sum.
+            Assert.All(sums, s => Assert.True(1000 / s.GetProperty("low01").GetDouble() <= s.GetProperty("worst").GetDouble() + 0.1, s.ToString()));
         }
 
         [Fact]
