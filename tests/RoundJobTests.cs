@@ -12,9 +12,6 @@ namespace PerfWatcher.Tests
             "key Shift+I\nframes 2 10\ngui\nkey I\nframes 2 10\nkey Shift+I\nframes 2 10\ninside\nframes 5 10\noutside\nframes 5 10\n" +
             "join Alice 80\nframes 110 10\ngui\nleave Alice\nframes 5 10\nspawn shipscrap 2 40\ndie\nframes 850 10\ngui\n" +
             "takeoff\nframes 600 10\ngui\nlever\nframes 200 10\ntakeoff\nframes 100 10\nkey P\nframes 2\n", bare: true);
-
-        /// <summary>What the host printed for the Nth `gui` command.</summary>
-        public string Gui(int n) => Run.Output.Split("> gui ")[n + 1].Split("\n> ").Where(l => l.StartsWith("|") || l.StartsWith("label")).Aggregate("", (a, l) => a + l + "\n");
     }
 
     public class RoundJobTests : IClassFixture<RoundFixture>
@@ -52,9 +49,9 @@ namespace PerfWatcher.Tests
             Assert.Equal("Complete", end.GetProperty("status").GetString());
             Assert.True(end.GetProperty("ms").GetDouble() > 0);
             foreach (var m in new[] { "flow", "name", "long", "worst" }) Assert.True(end.TryGetProperty(m, out _), m);
-            Assert.Contains("56 Vow · Level3Flow x1.2 · Clear · landed · ship · 06:0", _f.Gui(1));
-            Assert.Contains("· 1 player · host", _f.Gui(1));
-            Assert.Contains("· 2 players · host", _f.Gui(3));
+            Assert.Contains("56 Vow · Level3Flow x1.2 · Clear · landed · ship · 06:0", _f.Run.Guis()[1]);
+            Assert.Contains("· 1 player · host", _f.Run.Guis()[1]);
+            Assert.Contains("· 2 players · host", _f.Run.Guis()[3]);
         }
 
         [Fact]
@@ -67,25 +64,25 @@ namespace PerfWatcher.Tests
             Assert.Equal("Complete", landing.GetProperty("gen").GetProperty("status").GetString());
             Assert.InRange(eps[1].GetProperty("dur").GetDouble(), 7.9, 8.6);
             Assert.InRange(eps[2].GetProperty("dur").GetDouble(), 5.0, 6.5);
-            Assert.Contains("Landing in progress: ", _f.Gui(0));
-            Assert.Contains("Last: landing ", _f.Gui(1));
+            Assert.Contains("Landing in progress: ", _f.Run.Guis()[0]);
+            Assert.Contains("Last: landing ", _f.Run.Guis()[1]);
         }
 
         [Fact]
         public void DayInfoPanelShowsTheMoonWeatherInteriorAndCrew()
         {
-            Assert.DoesNotContain("VOW", _f.Gui(2));        // Shift+I does nothing while the panel is closed
-            var moon = _f.Gui(3);
+            Assert.DoesNotContain("VOW", _f.Run.Guis()[2]);        // Shift+I does nothing while the panel is closed
+            var moon = _f.Run.Guis()[3];
             Assert.Contains("<b>VOW</b> · risk C", moon);
             Assert.Contains("Day 1 of 3 · 0 / 130", moon);
             Assert.Matches(@"6:\d\d AM · the ship leaves at midnight", moon);
-            Assert.Contains("<b>WEATHER</b>\n| Clear", moon);
-            Assert.Contains("<b>INTERIOR</b>\n| Mineshaft\n|   <color=#9a9a9a>The standard mine: rock tunnels and caves, reached by an elevator", moon);
-            Assert.Contains("<b>CREW</b>\n| Alive 2 · dead 0", moon);
-            var dead = _f.Gui(4);
-            Assert.Contains("Alive 0 · dead 1\n|   <color=#9a9a9a>Player (Unknown)</color>", dead);
+            Assert.Contains("<b>WEATHER</b>\n> | Clear", moon);
+            Assert.Contains("<b>INTERIOR</b>\n> | Mineshaft\n> |   <color=#9a9a9a>The standard mine: rock tunnels and caves, reached by an elevator", moon);
+            Assert.Contains("<b>CREW</b>\n> | Alive 2 · dead 0", moon);
+            var dead = _f.Run.Guis()[4];
+            Assert.Contains("Alive 0 · dead 1\n> |   <color=#9a9a9a>Player (Unknown)</color>", dead);
             Assert.Contains("Scrap in the ship: 80 of 130 still needed for quota", dead);
-            var orbit = _f.Gui(5);
+            var orbit = _f.Run.Guis()[5];
             Assert.Contains("<b>VOW</b> · risk C", orbit);
             Assert.Contains("Day 2 of 3", orbit);
             Assert.Contains("<b>WEATHER</b> (forecast)", orbit);

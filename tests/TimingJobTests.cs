@@ -19,7 +19,6 @@ namespace PerfWatcher.Tests
         const string Fast = "[Log]\nSummaryIntervalSeconds = 1\n";
 
         /// <summary>The labels the Nth `gui` command printed.</summary>
-        static string Gui(HostRun r, int n) => string.Join("\n", r.Output.Split("> gui ")[n + 1].Split('\n').TakeWhile(l => !l.StartsWith("> ") || l.StartsWith("> |") || l.StartsWith("> label")));
 
         static List<string> Names(JsonElement arr) => arr.EnumerateArray().Select(e => e[0].GetString()).ToList();
 
@@ -33,8 +32,8 @@ namespace PerfWatcher.Tests
             var r = HostRun.Run("frames 5 5\ncost NetSyncGuard 3\nkey P\nframes 2 5\nkey Shift+P\nframes 2 5\ngui\nframes 300 8\ngui\n" +
                 "key Shift+P\nframes 2 5\ngui\nkey Shift+P\nframes 2 5\nkey Shift+P\nframes 2 5\ngui\nkey P\nframes 2 5\n", Fast);
 
-            Assert.Matches(@"Warming up: patched \d+ of \d+ methods", Gui(r, 0));
-            var mods = Gui(r, 1);
+            Assert.Matches(@"Warming up: patched \d+ of \d+ methods", r.Guis()[0]);
+            var mods = r.Guis()[1];
             Assert.DoesNotContain("Warming up", mods);
             var row = Regex.Match(mods, @"\| NetSyncGuard +<color=#\w+> +([\d.]+)</color> +([\d.]+) +(\d+)<color=#\w+> +([\d.]+)</color>");
             Assert.True(row.Success, mods);
@@ -45,10 +44,10 @@ namespace PerfWatcher.Tests
             Assert.Matches(@"untimed \(engine, render, wait\) +[\d.]+ +[\d.]+", mods);
             Assert.True(int.Parse(Regex.Match(mods, @"(\d+) plugins with nothing timed").Groups[1].Value) >= 1, mods);
 
-            var hot = Gui(r, 2);
+            var hot = r.Guis()[2];
             foreach (var b in new[] { "NetSyncGuard: script Plugin", "NetSyncGuard: patch StartOfRound.Update", "NetSyncGuard: coroutine Plugin.Watch" })
                 Assert.Contains(b, hot);
-            Assert.Matches(@"Mods: NetSyncGuard <color=#\w+>[\d.]+</color>", Gui(r, 3));
+            Assert.Matches(@"Mods: NetSyncGuard <color=#\w+>[\d.]+</color>", r.Guis()[3]);
 
             var sum = r.Of("sum").Last(s => s.TryGetProperty("own", out var o) && Names(o).Contains("NetSyncGuard"));
             Assert.InRange(Value(sum.GetProperty("own"), "NetSyncGuard"), 2.4, 9);
@@ -71,7 +70,7 @@ namespace PerfWatcher.Tests
                 "despawn netobject 300\nframes 5 5\nlever\nframes 220 5\nspawn enemy 300 Bracken\nframes 220 5\nkey Ctrl+P\nframes 2 5\nkey Shift+P\nframes 2 5\ngui\nkey P\nframes 2 5\n",
                 "[Timing]\nScope = Full\n[Log]\nStutterThresholdMs = 15\n");
 
-            var mods = Gui(r, 0);
+            var mods = r.Guis()[0];
             foreach (var o in new[] { "[Game]", "[DunGen]", "[Netcode]" }) Assert.Contains(o, mods);
             var snap = Assert.Single(r.Of("snapshot"));
             var top = Names(snap.GetProperty("top"));
@@ -105,9 +104,9 @@ namespace PerfWatcher.Tests
             var r = HostRun.Run("cost NetSyncGuard 3\nkey P\nframes 150 8\ngui\nkey Shift+P\nframes 2 5\ngui\nkey Shift+P\nframes 2 5\ngui\n" +
                 "key Ctrl+P\nframes 2 5\nkey P\nframes 2 5\n", Fast + "[Timing]\nPerModTiming = false\n");
 
-            Assert.Contains("Mods: <color=#9A9A9A>timing off in config</color>", Gui(r, 0));
-            Assert.Contains("Per-mod timing is off (PerModTiming in talvotor.perfwatcher.cfg)", Gui(r, 1));
-            Assert.Contains("nothing timed yet", Gui(r, 2));
+            Assert.Contains("Mods: <color=#9A9A9A>timing off in config</color>", r.Guis()[0]);
+            Assert.Contains("Per-mod timing is off (PerModTiming in talvotor.perfwatcher.cfg)", r.Guis()[1]);
+            Assert.Contains("nothing timed yet", r.Guis()[2]);
             Assert.Equal("off", r.Of("session_start")[0].GetProperty("scope").GetString());
             Assert.Empty(r.Of("timing"));
             var snap = Assert.Single(r.Of("snapshot"));
@@ -150,7 +149,7 @@ namespace PerfWatcher.Tests
             s.Append("gui\nkey Ctrl+P\nframes 2 10\nleave Alice\nleave Bob\nframes 80 10\ngui\nclient 120\nframes 120 10\ngui\nkey Ctrl+P\nframes 2 10\nkey P\nframes 2\n");
             var r = HostRun.Run(s.ToString(), Fast);
 
-            var host = Gui(r, 0);
+            var host = r.Guis()[0];
             Assert.Contains("5/5 Network", host);
             Assert.Contains("host · 3 players", host);
             Assert.Matches(@"RTT Alice <color=#\w+>80</color> ms", host);
@@ -159,8 +158,8 @@ namespace PerfWatcher.Tests
             Assert.True(rates.Success, host);
             Assert.True(Num(rates, 1) > 10 && Num(rates, 2) > 0 && Num(rates, 3) > 0, host);
             Assert.Matches(@"NetSyncGuard fixes this session: <color=#\w+>2</color>", host);
-            Assert.Contains("Not in a multiplayer game.", Gui(r, 1));
-            var client = Gui(r, 2);
+            Assert.Contains("Not in a multiplayer game.", r.Guis()[1]);
+            var client = r.Guis()[2];
             Assert.Contains("client · 2 players", client);
             Assert.Matches(@"RTT to host <color=#\w+>120</color> ms", client);
 
