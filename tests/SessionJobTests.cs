@@ -70,12 +70,13 @@ namespace PerfWatcher.Tests
         [Fact]
         public void EachSummarysLowsComeFromItsOwnInterval()
         {
-            var r = HostRun.Run("key P\nframes 170 10\nstall 600\nframes 1 10\nframes 250 10\n", "[Log]\nSummaryIntervalSeconds = 2\n", bare: true);
+            var r = HostRun.Run("key P\nframes 50 10\nstall 1500\nframes 1 10\nframes 250 10\n", "[Log]\nSummaryIntervalSeconds = 2\n", bare: true);
             var sums = r.Of("sum");
             Assert.True(sums.Count >= 2);
-            Assert.True(sums[0].GetProperty("worst").GetDouble() >= 600);
-            // No low is slower than the interval's own worst frame, so the 600 ms frame stays in the first sum.
-            Assert.All(sums, s => Assert.True(1000 / s.GetProperty("low01").GetDouble() <= s.GetProperty("worst").GetDouble() + 0.1, s.ToString()));
+            Assert.True(sums[0].GetProperty("worst").GetDouble() >= 1500);
+            // No low is slower than the interval's own worst frame, so the 1500 ms frame stays in the first sum.
+            // Both values are logged to two decimals, so each is taken at the edge of its rounding.
+            Assert.All(sums, s => Assert.True(1000 / (s.GetProperty("low01").GetDouble() + 0.005) <= s.GetProperty("worst").GetDouble() + 0.005, s.ToString()));
         }
 
         [Fact]
