@@ -96,7 +96,8 @@ namespace PerfWatcher.DayInfo
                 _dirty = true;
                 Plugin.Log.LogWarning("Day Info: " + e);
                 // After a failure, hold the error text for five seconds rather than retrying and
-                // logging on every frame.
+                // logging on every frame; the busy-to-idle edge is taken as seen too.
+                _usualWasBusy = DayWeather.UsualBusy;
                 _nextBuild = Time.realtimeSinceStartup + 5f;
             }
         }
