@@ -97,7 +97,7 @@ namespace PerfWatcher
         /// <summary>
         /// Dynamic buckets start right after the 1024 static slots.
         /// </summary>
-        static int _nextDyn = 1024;
+        static int _nextDyn = Slots.Count;
         static readonly Dictionary<Assembly, Owner> _byAsm = new Dictionary<Assembly, Owner>();
         static readonly Dictionary<string, Owner> _byGuid = new Dictionary<string, Owner>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, Bucket> _bucketByKey = new Dictionary<string, Bucket>();
@@ -294,7 +294,7 @@ namespace PerfWatcher
         {
             get
             {
-                if (_selfBucket < 0) { _self = NewOwner("PerfWatcher", "1.5.1", null, false); var b = NewBucket(_self, "warm-up (scanning and patching)", BKind.Engine, true); _selfBucket = b != null ? b.Index : -1; }
+                if (_selfBucket < 0) { _self = NewOwner(Plugin.Name, Plugin.Version, null, false); var b = NewBucket(_self, "warm-up (scanning and patching)", BKind.Engine, true); _selfBucket = b != null ? b.Index : -1; }
                 return _selfBucket;
             }
         }
@@ -380,9 +380,9 @@ namespace PerfWatcher
         {
             if (_harmony != null) return;
             _harmony = new Harmony(HarmonyId);
-            _pre = new MethodInfo[1024];
-            _post = new MethodInfo[1024];
-            for (int i = 0; i < 1024; i++)
+            _pre = new MethodInfo[Slots.Count];
+            _post = new MethodInfo[Slots.Count];
+            for (int i = 0; i < Slots.Count; i++)
             {
                 // Each index gets its own prefix/postfix pair, looked up by the names "P" + i and
                 // "F" + i.
@@ -604,7 +604,7 @@ namespace PerfWatcher
                     {
                         // This plugin's own patches are skipped, so they are never timed as if
                         // they belonged to a mod.
-                        if (patch.owner == HarmonyId || patch.owner == "talvotor.perfwatcher.hooks") continue;
+                        if (patch.owner == HarmonyId || patch.owner == Hooks.HarmonyId) continue;
                         var pm = patch.PatchMethod;
                         // A patch method used on several targets is timed once, under the label of
                         // the first target seen.

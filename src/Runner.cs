@@ -364,7 +364,7 @@ internal sealed class Runner : MonoBehaviour
     {
         var j = Session.J.Begin("session_start", 0)
             .S("wall", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss"))
-            .S("pw", "1.5.1");
+            .S("pw", Plugin.Version);
 
         // Reported as -1 when there is no GameNetworkManager. Any exception just leaves the field
         // out.
@@ -565,13 +565,13 @@ internal sealed class Runner : MonoBehaviour
             int n = ModTimer.Top(ModTimer.Owners, _top10O, o => o.TotalMs, 0.5);
             j.Arr("own");
             for (int i = 0; i < n; i++)
-                j.ItemRaw("[\"" + Json.Esc(_top10O[i].Name) + "\"," + Json.N(_top10O[i].TotalMs) + "," + Json.N((double)_top10O[i].TotalMs / f) + "]");
+                j.ItemRaw("[\"" + Json.Esc(_top10O[i].Name) + "\"," + Json.N(_top10O[i].TotalMs) + "," + Json.N(_top10O[i].TotalMs / f) + "]");
             j.EndArr();
 
             n = ModTimer.Top(ModTimer.Buckets, _top15B, b => b.TotalMs, 0.5);
             j.Arr("top");
             for (int i = 0; i < n; i++)
-                j.ItemRaw("[\"" + Json.Esc(_top15B[i].Full) + "\"," + Json.N(_top15B[i].TotalMs) + "," + Json.N((double)_top15B[i].TotalMs / f) + "]");
+                j.ItemRaw("[\"" + Json.Esc(_top15B[i].Full) + "\"," + Json.N(_top15B[i].TotalMs) + "," + Json.N(_top15B[i].TotalMs / f) + "]");
             j.EndArr();
 
             j.N("timingCostMs", ModTimer.OverheadMsPerFrame);
@@ -591,13 +591,13 @@ internal sealed class Runner : MonoBehaviour
         Session.Write(j.End(), false);
     }
 
-    void OnSpam(string src, double rate, string sample, bool follow)
+    void OnSpam(string src, double rate, string sample, bool repeat)
     {
         Session?.Write(Session.J.Begin("log_spam", Now)
-            .S("src", src).N("rate", rate).S("sample", sample).B("again", follow).End(), false);
+            .S("src", src).N("rate", rate).S("sample", sample).B("again", repeat).End(), false);
     }
 
-    // ---------- F4 snapshot ----------
+    // ---------- snapshot ----------
 
     // Everything at once, for when something feels off and "wait for a stutter" is the wrong answer.
     readonly Bucket[] _snapB = new Bucket[30];
