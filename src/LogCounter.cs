@@ -13,7 +13,7 @@ namespace PerfWatcher
         readonly object _lk = new object();
         readonly Dictionary<string, Src> _src = new Dictionary<string, Src>();
         readonly string[] _frameSamples = new string[3];
-        int _frameCount;
+        int _frameLines;
         int _frameSampleN;
         int _secTotal;
 
@@ -34,7 +34,7 @@ namespace PerfWatcher
                     Src s;
                     if (!_src.TryGetValue(src, out s)) _src[src] = s = new Src();
                     s.Sec++; s.Total++;
-                    _secTotal++; _frameCount++; TotalLines++;
+                    _secTotal++; _frameLines++; TotalLines++;
 
                     // Only build the line's text when something is going to keep it.
                     if (_frameSampleN >= _frameSamples.Length && s.Sample != null &&
@@ -66,10 +66,10 @@ namespace PerfWatcher
         {
             lock (_lk)
             {
-                int n = _frameCount;
+                int n = _frameLines;
                 if (samplesOut != null)
                     for (int i = 0; i < _frameSampleN; i++) samplesOut.Add(_frameSamples[i]);
-                _frameCount = 0; _frameSampleN = 0;
+                _frameLines = 0; _frameSampleN = 0;
                 return n;
             }
         }

@@ -101,9 +101,9 @@ internal sealed class SceneStats
                 }
                 case 1:
                 {
-                    var nm1 = NetworkManager.Singleton;
+                    var mgr = NetworkManager.Singleton;
                     // -1 unless the network manager is listening.
-                    NetObjects = nm1 != null && nm1.IsListening && nm1.SpawnManager != null ? nm1.SpawnManager.SpawnedObjectsList.Count : -1;
+                    NetObjects = mgr != null && mgr.IsListening && mgr.SpawnManager != null ? mgr.SpawnManager.SpawnedObjectsList.Count : -1;
                     break;
                 }
                 case 2:

@@ -117,7 +117,7 @@ namespace PerfWatcher
             {
                 // The loop ends only after a drain that followed the stop request; the drain below
                 // picks up lines queued after that, before the writer is disposed.
-                bool going = _stop;
+                bool stopping = _stop;
                 // Without a Flush or Close signal, queued lines reach disk within about five
                 // seconds.
                 _signal.WaitOne(5000);
@@ -126,7 +126,7 @@ namespace PerfWatcher
                 // Write errors are swallowed and that batch is discarded.
                 try { foreach (var s in batch) _writer.WriteLine(s); _writer.Flush(); } catch { }
                 batch.Clear();
-                if (going || _stop) break;
+                if (stopping || _stop) break;
             }
             lock (_lk)
                 while (_queue.Count > 0) batch.Add(_queue.Dequeue());

@@ -45,12 +45,12 @@ namespace PerfWatcher {
         /// Bucket is indexed by Bucket.Index, so every index must stay below 2048; Used lists each
         /// bucket with a nonzero total exactly once, so closing need not scan the array.
         /// </summary>
-        public readonly double[] Bucket = new double[2048];
+        public readonly double[] Bucket = new double[ModTimer.MaxBuckets];
         public readonly List<Bucket> Used = new List<Bucket>();
         /// <summary>
         /// Phase must cover Phases.Count entries and Group the 10 phase groups.
         /// </summary>
-        public readonly double[] Phase = new double[320], Group = new double[10];
+        public readonly double[] Phase = new double[Phases.Max], Group = new double[10];
         public readonly List<string> Events = new List<string>();
         public string Gen;
         public double WorstAt, WorstUntimed;
@@ -236,13 +236,13 @@ namespace PerfWatcher {
             var j = s.J.Begin("episode", ep.Start).S("name", ep.Name).S("clock", ep.Clock)
                    .N("dur", now - ep.Start).I("frames", ep.Frames).I("long", ep.Long).N("frozenMs", ep.FrozenMs)
                    .N("worst", ep.WorstMs).N("totalMs", ep.TotalMs).N("timedMs", ep.TimedMs).I("gc", ep.Gcs).I("logs", ep.Logs);
-            var k = ep.Bucket;
-            int n = ModTimer.Top(ep.Used, _epTop, b => k[b.Index], 1.0);
-            j.Arr("top"); for (int i = 0; i < n; i++) j.ItemPair(_epTop[i].Full, k[_epTop[i].Index]); j.EndArr();
+            var totals = ep.Bucket;
+            int n = ModTimer.Top(ep.Used, _epTop, b => totals[b.Index], 1.0);
+            j.Arr("top"); for (int i = 0; i < n; i++) j.ItemPair(_epTop[i].Full, totals[_epTop[i].Index]); j.EndArr();
             var owners = new Dictionary<string, double>();
             // Bucket times are summed per owner name; at most 8 owners are written, largest first,
             // and any under 1 ms are dropped.
-            foreach (var b in ep.Used) { owners.TryGetValue(b.Owner.Name, out double cur); owners[b.Owner.Name] = cur + k[b.Index]; }
+            foreach (var b in ep.Used) { owners.TryGetValue(b.Owner.Name, out double cur); owners[b.Owner.Name] = cur + totals[b.Index]; }
             var ow = new List<KeyValuePair<string, double>>(owners);
             ow.Sort((a, b) => b.Value.CompareTo(a.Value));
             j.Arr("owners");
