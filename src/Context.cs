@@ -224,8 +224,8 @@ namespace PerfWatcher
         {
             // A second lever pull while the landing episode is open extends the same landing.
             if (_r.St.Ep != null && _r.St.Ep.Name == "landing") return;
-            var sor0 = StartOfRound.Instance;
-            Event("lever", "\"moon\":\"" + Json.Esc(sor0 != null ? LevelName(sor0.currentLevel) : "") + "\"");
+            var sor = StartOfRound.Instance;
+            Event("lever", "\"moon\":\"" + Json.Esc(sor != null ? LevelName(sor.currentLevel) : "") + "\"");
             _r.St.BeginEpisode("landing", _r.Now);
         }
 
@@ -430,8 +430,8 @@ namespace PerfWatcher
                 Moon = LevelName(sor.currentLevel);
                 // In ship phase, an open landing episode means the lever was pulled and the level
                 // is loading.
-                bool booting = _r.St.Ep != null && _r.St.Ep.Name == "landing";
-                Phase = sor.inShipPhase ? (booting ? "loading level" : "orbit")
+                bool loadingLevel = _r.St.Ep != null && _r.St.Ep.Name == "landing";
+                Phase = sor.inShipPhase ? (loadingLevel ? "loading level" : "orbit")
                       : (sor.shipIsLeaving ? "leaving" : (sor.shipHasLanded ? "landed" : "landing"));
                 Location = _dead ? "dead" : (_inside ? "inside" : (_inShip ? "ship" : "outside"));
 

@@ -32,8 +32,8 @@ namespace PerfWatcher
                     FieldInfo ver = api.GetField("ApiVersion", BindingFlags.Public | BindingFlags.Static);
                     // A const field is read through its raw constant and a static field through
                     // its value. Either way, anything but an int 1 turns the integration off.
-                    object vv = ver == null ? null : (ver.IsLiteral ? ver.GetRawConstantValue() : ver.GetValue(null));
-                    if (!(vv is int) || (int)vv != 1)
+                    object version = ver == null ? null : (ver.IsLiteral ? ver.GetRawConstantValue() : ver.GetValue(null));
+                    if (!(version is int) || (int)version != 1)
                     {
                         _dead = true;
                         Plugin.Log.LogWarning("MoonHistory found but its HistoryApi version isn't 1; Day Info won't show its record");
@@ -97,15 +97,15 @@ namespace PerfWatcher.DayInfo
         /// <summary>
         /// Every switch lives in the DayInfo section and defaults to on.
         /// </summary>
-        internal static void Bind(BepInEx.Configuration.ConfigFile _cfg)
+        internal static void Bind(BepInEx.Configuration.ConfigFile cfg)
         {
-            ShowMoonHistory = _cfg.Bind("DayInfo", "ShowMoonHistory", true,
+            ShowMoonHistory = cfg.Bind("DayInfo", "ShowMoonHistory", true,
                 "Show MoonHistory's record for this moon on the Day Info panel (visits, hauls, deaths, what the moon threw at you). Needs MoonHistory; nothing shows without it.");
-            ShowSizeScaling = _cfg.Bind("DayInfo", "ShowSizeScaling", true,
+            ShowSizeScaling = cfg.Bind("DayInfo", "ShowSizeScaling", true,
                 "Show SizeScaling's line in the full view's Interior block (today's size against the reference size, and the multipliers that aren't 1). Needs SizeScaling; nothing shows without it or when nothing was scaled.");
-            ShowSignalInterference = _cfg.Bind("DayInfo", "ShowSignalInterference", true,
+            ShowSignalInterference = cfg.Bind("DayInfo", "ShowSignalInterference", true,
                 "Show SignalInterference's radio line in the Weather block (on the moon once it has shown itself, in orbit the routed moon's chance). Needs SignalInterference; nothing shows without it.");
-            ShowLeMatrix = _cfg.Bind("DayInfo", "ShowLeMatrix", true,
+            ShowLeMatrix = cfg.Bind("DayInfo", "ShowLeMatrix", true,
                 "Show LeMatrix's line in the full view's Interior block. LeMatrix only fills it when its own Integration.ShowInPerfWatcher is on (off by default), and only on the host. Needs LeMatrix; nothing shows without it.");
         }
 
@@ -267,6 +267,7 @@ namespace PerfWatcher.DayInfo
         }
     }
 
+    /// <summary>
     /// The plain weather and interior lines. A failure is logged a few times and
     /// the line is left out.
     /// </summary>
@@ -360,9 +361,9 @@ namespace PerfWatcher.DayInfo
             try
             {
                 if (!onMoon) return;
-                string i = InteriorName();
-                if (i == null) return;
-                sb.Append("Interior: ").Append(DayText.Esc(i)).Append('\n');
+                string interior = InteriorName();
+                if (interior == null) return;
+                sb.Append("Interior: ").Append(DayText.Esc(interior)).Append('\n');
             }
             catch (Exception ex) { Fail(ex); }
         }
@@ -372,11 +373,11 @@ namespace PerfWatcher.DayInfo
             try
             {
                 if (!onMoon) return;
-                string i = InteriorName();
-                if (i == null) return;
+                string interior = InteriorName();
+                if (interior == null) return;
                 sb.Append("<b>INTERIOR</b>\n");
-                sb.Append(DayText.Esc(i)).Append('\n');
-                AppendDescription(sb, Describe(i, false));
+                sb.Append(DayText.Esc(interior)).Append('\n');
+                AppendDescription(sb, Describe(interior, false));
                 sb.Append('\n');
             }
             catch (Exception ex) { Fail(ex); }
@@ -476,6 +477,7 @@ namespace PerfWatcher.DayInfo
         }
     }
 
+    /// <summary>
     /// The pure text builders, separated from the game and from BepInEx so they are
     /// testable without either.
     /// </summary>

@@ -441,10 +441,9 @@ namespace PerfWatcher
             float scrW = Screen.width / sf, scrH = Screen.height / sf;
 
             bool graph = _showGraph && _graph != null && _r.Page == 0;
-            const int graphH = 48;
             float panelW = Mathf.Max(_topSize.x, graph ? GraphW : 0, _bottomSize.x) + 12;
             // The page checks also cover a page change made before the next refresh.
-            float panelH = 12 + _topSize.y + (graph ? graphH + 4 : 0) + (_hasBottom && _r.Page == 0 ? 4 + _bottomSize.y : 0);
+            float panelH = 12 + _topSize.y + (graph ? GraphH + 4 : 0) + (_hasBottom && _r.Page == 0 ? 4 + _bottomSize.y : 0);
             var corner = Cfg.OverlayCorner.Value;
             float x = (corner == Corner.TopRight || corner == Corner.BottomRight) ? scrW - panelW - 8 : 8;
             float y = (corner == Corner.BottomLeft || corner == Corner.BottomRight) ? scrH - panelH - 8 : 8;
@@ -454,7 +453,7 @@ namespace PerfWatcher
             if (graph)
             {
                 ty += 4;
-                GUI.DrawTexture(new Rect(x + 6, ty, GraphW, graphH), _graph); ty += graphH;
+                GUI.DrawTexture(new Rect(x + 6, ty, GraphW, GraphH), _graph); ty += GraphH;
             }
             if (_hasBottom && _r.Page == 0)
             {
