@@ -10,7 +10,7 @@ namespace PerfWatcher.DayInfo
     {
         private static bool _init;
         private static bool _ok;
-        private static MethodInfo _getExt, _valid;
+        private static MethodInfo _getExt, _getValidFlows;
         private static PropertyInfo _curFlow, _flows;
         private static Type _edf;
         private static string _capLevel;
@@ -20,7 +20,7 @@ namespace PerfWatcher.DayInfo
         private static float _cacheAt;
         private static List<IntEntry> _cacheList;
         private static int _cacheTotal;
-        private static bool _cacheNil;
+        private static bool _cacheNotInLll;
 
         internal static bool Available { get { Init(); return _ok; } }
 
@@ -35,13 +35,12 @@ namespace PerfWatcher.DayInfo
                 Type dm = Refl.T("LethalLevelLoader.DungeonManager");
                 _edf = Refl.T("LethalLevelLoader.ExtendedDungeonFlow");
                 _getExt = Refl.M(lm, "GetExtendedLevel", typeof(SelectableLevel));
-                _valid = dm == null ? null : dm.GetMethod("GetValidExtendedDungeonFlows",
-                    BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
+                _getValidFlows = dm == null ? null : dm.GetMethod("GetValidExtendedDungeonFlows", Refl.All);
                 _curFlow = Refl.P(dm, "CurrentExtendedDungeonFlow");
                 _flows = Refl.P(Refl.T("LethalLevelLoader.PatchedContent"), "ExtendedDungeonFlows");
                 // Only these two are required. Current flow and flow list just refine the picked
                 // name.
-                _ok = _getExt != null && _valid != null;
+                _ok = _getExt != null && _getValidFlows != null;
             }
             catch (Exception e) { Plugin.Log.LogWarning("Day Info: interior odds unavailable: " + e.Message); _ok = false; }
         }
@@ -58,7 +57,7 @@ namespace PerfWatcher.DayInfo
             total = 0; notInLll = false;
             object ext = ExtendedLevel(level);
             if (ext == null) { notInLll = true; return null; }
-            if (!(_valid.Invoke(null, new object[] { ext, false }) is IEnumerable wrs)) return null;
+            if (!(_getValidFlows.Invoke(null, new object[] { ext, false }) is IEnumerable wrs)) return null;
             List<IntEntry> list = new List<IntEntry>();
             foreach (object wr in wrs)
             {
@@ -118,9 +117,9 @@ namespace PerfWatcher.DayInfo
                     if (key != _cacheKey || Time.realtimeSinceStartup - _cacheAt > 3f)
                     {
                         _cacheKey = key; _cacheAt = Time.realtimeSinceStartup;
-                        _cacheList = ValidList(level, out _cacheTotal, out _cacheNil);
+                        _cacheList = ValidList(level, out _cacheTotal, out _cacheNotInLll);
                     }
-                    v.List = _cacheList; v.Total = _cacheTotal; v.NotInLll = _cacheNil;
+                    v.List = _cacheList; v.Total = _cacheTotal; v.NotInLll = _cacheNotInLll;
                 }
                 if (!onMoon) return v;
                 RoundManager rm = RoundManager.Instance;
@@ -165,10 +164,10 @@ namespace PerfWatcher.DayInfo
         {
             if (!DayFallback.SizeMissing())
             {
-                string bcl;
-                try { bcl = SizeWordsReal(s); }
-                catch (Exception e) { DayFallback.NoteSizeError(e); bcl = null; }
-                if (bcl != null) return bcl;
+                string described;
+                try { described = SizeWordsReal(s); }
+                catch (Exception e) { DayFallback.NoteSizeError(e); described = null; }
+                if (described != null) return described;
             }
             // For example, 2.5 gives "Large (2.5x)", 1 gives "Small (1.0x)". The invariant culture
             // keeps a dot as the decimal mark.

@@ -32,7 +32,7 @@ namespace PerfWatcher.DayInfo
         /// -1 means no day log is scheduled.
         /// </summary>
         private double _logAt = -1;
-        private float _crewAt;
+        private float _shipScrapAt;
         /// <summary>
         /// -1 means the ship's scrap total is unknown and the line is hidden.
         /// </summary>
@@ -184,8 +184,8 @@ namespace PerfWatcher.DayInfo
             }
             if (!onMoon)
             {
-                string haze = MoonRotationLine();
-                if (haze != null) sb.Append(haze).Append('\n');
+                string rotation = MoonRotationLine();
+                if (rotation != null) sb.Append(rotation).Append('\n');
             }
 
             // The full view also skips the sections for The Company and only shows the history.
@@ -384,7 +384,7 @@ namespace PerfWatcher.DayInfo
             if (v.NotInLll) sb.Append("Not in LethalLevelLoader's list: chances —\n");
             string could = ListText(v, 5);
             if (could != null)
-                sb.Append(onMoon ? "<color=#9a9a9a>Could have been: " : "Possible: ").Append(could)
+                sb.Append(onMoon ? "<color=" + Grey + ">Could have been: " : "Possible: ").Append(could)
                   .Append(onMoon ? "</color>" : "").Append('\n');
             sb.Append('\n');
         }
@@ -464,8 +464,8 @@ namespace PerfWatcher.DayInfo
         private void MimicFull(StringBuilder sb)
         {
             string[] lines = MimicLink.FullLines();
-            string hum = MimicLink.ShortLine();
-            bool any = !string.IsNullOrEmpty(hum);
+            string shortLine = MimicLink.ShortLine();
+            bool any = !string.IsNullOrEmpty(shortLine);
             // The section is shown only when at least one line has text.
             if (!any && lines != null)
             {
@@ -476,7 +476,7 @@ namespace PerfWatcher.DayInfo
             // Closes any unfinished line, then adds a blank line before the header.
             if (sb.Length > 0 && sb[sb.Length - 1] != '\n') sb.Append('\n');
             sb.Append('\n').Append("<b>MIMIC+</b>\n");
-            if (!string.IsNullOrEmpty(hum)) sb.Append(hum).Append('\n');
+            if (!string.IsNullOrEmpty(shortLine)) sb.Append(shortLine).Append('\n');
             if (lines != null)
             foreach (string l in lines)
                 if (!string.IsNullOrEmpty(l))
@@ -505,9 +505,9 @@ namespace PerfWatcher.DayInfo
             float now = Time.realtimeSinceStartup;
             // Walking the ship's children for scrap is repeated at most every two seconds, not on
             // every rebuild.
-            if (now - _crewAt > 2f)
+            if (now - _shipScrapAt > 2f)
             {
-                _crewAt = now;
+                _shipScrapAt = now;
                 _shipScrap = ShipScrap(sor);
             }
             TimeOfDay tod = TimeOfDay.Instance;
@@ -590,8 +590,8 @@ namespace PerfWatcher.DayInfo
             }
             else
             {
-                string haze = MoonRotationLine();
-                if (haze != null) bits.Add(haze.ToLowerInvariant());
+                string rotation = MoonRotationLine();
+                if (rotation != null) bits.Add(rotation.ToLowerInvariant());
             }
             if (bits.Count > 0) sb.Append(onMoon ? "Odd: " : "Also: ").Append(string.Join(" · ", bits.ToArray())).Append('\n');
         }
@@ -718,8 +718,7 @@ namespace PerfWatcher.DayInfo
         {
             if (level == null || !level.planetHasTime) return null;
             var bits = new List<string>();
-            float speed = 1f;
-            if (Dilation(level, out int kind, out int pct, out speed, out _))
+            if (Dilation(level, out int kind, out int pct, out _, out _))
                 bits.Add((kind == 1 ? "Long day: about " + pct + "% longer" : "Short day: about " + pct + "% shorter") + " (time dilation)");
             // The effective clock rate is the moon's multiplier times the BrutalCompany factor. It
             // is only mentioned when it is at least 5% away from 1: 1.5 reads "1.5x as fast" and
@@ -849,12 +848,12 @@ namespace PerfWatcher.DayInfo
             GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(k, k, 1));
             // Placement works in unscaled units (screen size divided by k), so after the matrix
             // scales everything the panel still sits 8 px from the chosen corner.
-            float W = Screen.width / k, H = Screen.height / k;
-            float w2 = _size.x + 12f, h = _size.y + 12f;
+            float scrW = Screen.width / k, scrH = Screen.height / k;
+            float panelW = _size.x + 12f, panelH = _size.y + 12f;
             Corner c = Cfg.DayCorner.Value;
-            float x = (c == Corner.TopRight || c == Corner.BottomRight) ? W - w2 - 8f : 8f;
-            float y = (c == Corner.BottomLeft || c == Corner.BottomRight) ? H - h - 8f : 8f;
-            GUI.DrawTexture(new Rect(x, y, w2, h), _bg);
+            float x = (c == Corner.TopRight || c == Corner.BottomRight) ? scrW - panelW - 8f : 8f;
+            float y = (c == Corner.BottomLeft || c == Corner.BottomRight) ? scrH - panelH - 8f : 8f;
+            GUI.DrawTexture(new Rect(x, y, panelW, panelH), _bg);
             GUI.Label(new Rect(x + 6f, y + 6f, _size.x, _size.y), content, _style);
             GUI.matrix = prev;
         }

@@ -74,15 +74,13 @@ namespace PerfWatcher.DayInfo
         {
             if (o == null) return null;
             var t = o.GetType();
-            const BindingFlags f = BindingFlags.Instance | BindingFlags.Public
-                                 | BindingFlags.NonPublic | BindingFlags.Static;
             try
             {
                 // The property is tried before the field, so a name that matches both reads the
                 // property.
-                var p = t.GetProperty(member, f);
+                var p = t.GetProperty(member, All);
                 if (p != null) return p.GetValue(o, null);
-                var fi = t.GetField(member, f);
+                var fi = t.GetField(member, All);
                 if (fi != null) return fi.GetValue(o);
             }
             catch { /* reflection orphans fire on weird assemblies */ }
@@ -96,13 +94,11 @@ namespace PerfWatcher.DayInfo
         internal static object SGet(Type t, string member)
         {
             if (t == null) return null;
-            const BindingFlags f = BindingFlags.Instance | BindingFlags.Public
-                                 | BindingFlags.NonPublic | BindingFlags.Static;
             try
             {
-                var p = t.GetProperty(member, f);
+                var p = t.GetProperty(member, All);
                 if (p != null) return p.GetValue(null, null);
-                var fi = t.GetField(member, f);
+                var fi = t.GetField(member, All);
                 if (fi != null) return fi.GetValue(null);
             }
             catch { /* reflection orphans fire on weird assemblies */ }
@@ -138,7 +134,7 @@ namespace PerfWatcher.DayInfo
     internal static class DayWeather
     {
         private static bool _init, _ok;
-        private static MethodInfo _list, _getWeather, _isPending;
+        private static MethodInfo _getWeightedList, _getWeather, _isPending;
         private static Type _wtVars, _wtCfg, _unc, _mlt;
 
         private static readonly Dictionary<string, Roll> _rolls = new Dictionary<string, Roll>();
@@ -164,13 +160,13 @@ namespace PerfWatcher.DayInfo
                 _wtVars = Refl.T("WeatherTweaks.Variables");
                 _wtCfg = Refl.T("WeatherTweaks.ConfigManager");
                 _unc = Refl.T("WeatherTweaks.UncertainWeather");
-                _list = Refl.M(_wtVars, "GetPlanetWeightedList", typeof(SelectableLevel), typeof(float));
+                _getWeightedList = Refl.M(_wtVars, "GetPlanetWeightedList", typeof(SelectableLevel), typeof(float));
                 _getWeather = Refl.M(Refl.T("WeatherRegistry.WeatherManager"), "GetWeather", typeof(LevelWeatherType));
                 _mlt = Refl.T("MoonsListTidy.Plugin");
                 _isPending = Refl.M(_mlt, "IsPending");
                 // Only the weighted list and the weather lookup are required; the uncertain,
                 // config and moons-list types are optional.
-                _ok = _list != null && _getWeather != null;
+                _ok = _getWeightedList != null && _getWeather != null;
             }
             catch (Exception e)
             {
@@ -356,7 +352,7 @@ namespace PerfWatcher.DayInfo
                 level.currentWeather = (LevelWeatherType)prev;
                 // daysSpent 0 is raised to 1 only for the call and restored in finally.
                 if (days < 1) sor.gameStats.daysSpent = 1; // spare a first-day reading of "no day yet"
-                var handler = _list.Invoke(null, new object[] { level, diff });
+                var handler = _getWeightedList.Invoke(null, new object[] { level, diff });
                 return handler == null ? null : Read(handler, out total);
             }
             catch { return null; }
@@ -547,7 +543,7 @@ namespace PerfWatcher.DayInfo
                 else foreach (var p in landed.Parts) v.Parts.Add(p);
             }
 
-            bool far = mask || onMoon;
+            bool byLanding = mask || onMoon;
             Roll r;
             // The first day has no previous weather, so no odds are shown.
             if (_firstDayRoll || (_rolls.TryGetValue(level.PlanetName, out r) && r.FirstDay))
@@ -561,15 +557,15 @@ namespace PerfWatcher.DayInfo
                 if (r.PrevKnown) v.Yesterday = Nice(Key(r.Prev, mask));
                 if (r.List != null && r.Total > 0)
                 {
-                    // far folds the landed key and the list keys the same way, so the two compare.
-                    string land = Key(landedType, far);
-                    v.Today = Share(r.List, r.Total, land, far);
+                    // byLanding folds the landed key and the list keys the same way, so the two compare.
+                    string land = Key(landedType, byLanding);
+                    v.Today = Share(r.List, r.Total, land, byLanding);
                     // "None" is the clear-weather key whichever way the keys are folded.
-                    v.ClearToday = Share(r.List, r.Total, "None", far);
+                    v.ClearToday = Share(r.List, r.Total, "None", byLanding);
                 }
             }
             bool scanning;
-            double[] us = Usual(level, landedType, far, out scanning);
+            double[] us = Usual(level, landedType, byLanding, out scanning);
             if (us != null) { v.Usual = us[0]; v.ClearUsual = us[1]; }
             v.UsualPending = scanning;
             return v;
@@ -644,10 +640,9 @@ namespace PerfWatcher.DayInfo
             {
                 if (job.States == null)
                 {
-                    int ty;
                     // The states are the types the no-previous-weather list can roll, in
                     // first-seen order.
-                    var l = Weighted(job.Level, -1, job.Diff, out ty);
+                    var l = Weighted(job.Level, -1, job.Diff, out _);
                     if (l == null || l.Count == 0) { _job = null; return; }
                     job.States = new List<int>();
                     foreach (var e in l)
@@ -657,17 +652,17 @@ namespace PerfWatcher.DayInfo
                 int n = job.States.Count;
                 while (job.Row < n && Stopwatch.GetTimestamp() - start < limit)
                 {
-                    int ty;
-                    var l = Weighted(job.Level, job.States[job.Row], job.Diff, out ty);
+                    int total;
+                    var l = Weighted(job.Level, job.States[job.Row], job.Diff, out total);
                     // A state whose list is missing or has no weight becomes a self-loop, so its
                     // row still holds all its mass.
-                    if (l != null && ty > 0)
+                    if (l != null && total > 0)
                         foreach (var e in l)
                         {
                             int j = job.States.IndexOf(e.Type);
                             // Row i holds the chance of each next weather after i. Weight on types
                             // outside the states is dropped, so a row can sum below 1.
-                            if (j >= 0) job.P[job.Row, j] += (double)Math.Max(0, e.W) / ty;
+                            if (j >= 0) job.P[job.Row, j] += (double)Math.Max(0, e.W) / total;
                         }
                     else job.P[job.Row, job.Row] = 1.0;
                     job.Row++;
@@ -735,14 +730,14 @@ namespace PerfWatcher.DayInfo
             int tail = 0;
             for (int i = 0; i < order.Count; i++)
             {
-                if (i < 6) outParts.Add(Nice(order[i]) + " " + P(sums[order[i]], r.Total));
+                if (i < 6) outParts.Add(Nice(order[i]) + " " + Percent(sums[order[i]], r.Total));
                 else tail += sums[order[i]];
             }
-            if (tail > 0) outParts.Add("others " + P(tail, r.Total));
+            if (tail > 0) outParts.Add("others " + Percent(tail, r.Total));
             return string.Join(" · ", outParts.ToArray());
         }
 
-        private static string P(int w, int total)
+        private static string Percent(int w, int total)
         {
             double v = 100.0 * w / total;
             // For example, 3 of 400 is 0.75 and shows "<1%".
