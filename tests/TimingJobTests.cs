@@ -12,13 +12,11 @@ using Unity.Netcode;
 
 namespace PerfWatcher.Tests
 {
-    /// <summary>Issue 4's jobs: per-mod timing (Lite, Full, ExtraMethods, off), RPC handler timing and network stats,
+    /// <summary>Per-mod timing (Lite, Full, ExtraMethods, off), RPC handler timing and network stats,
     /// each run from the host example with the NetSyncGuard stand-in costing what `cost` sets.</summary>
     public class TimingJobTests
     {
         const string Fast = "[Log]\nSummaryIntervalSeconds = 1\n";
-
-        /// <summary>The labels the Nth `gui` command printed.</summary>
 
         static List<string> Names(JsonElement arr) => arr.EnumerateArray().Select(e => e[0].GetString()).ToList();
 
